@@ -1,0 +1,45 @@
+using Corelib;
+using System;
+using System.Data;
+using System.Web;
+namespace SelriTo.tencentOverSea
+{
+    class data_ctl
+    {
+        public static void createorder(wx_payinfo payinfo, DataAccess ds, string out_trade_no, RequestHeader req, string total_fee, string body, string txtype, string out_refund_no = "", string trade_no = "", string openid = "", string fee_type = "")
+        {
+            int amount;
+            if (!int.TryParse(total_fee, out amount))
+                throw new Exception("金额参数格式不正确");
+
+            if (!ds.RunQuery("insert into EB_ORDER_WX_OVERSEA(out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,body,crc,cashierno,terminal_type,out_refund_no,trade_no,txdate,openid,APPID,APPKEY,PARTNERKEY,PARTNERID,fee_type,shopcode)"
+                + "values(" + ds.parse(out_trade_no) + ",'10'," + ds.parsetext(txtype) + "," + ds.parsetext(req.TillID) + "," + ds.parsetext(req.StoreCode) + "," + ds.parsetext(req.MallID) + "," + ds.parsetext(total_fee.ToString()) + "," + ds.parsetext(body) + "," + ds.parsetext(req.CRC) + "," + ds.parsetext(req.CashierNO) + "," + ds.parsetext(req.TerminalType) + "," + ds.parsetext(out_refund_no) + "," + ds.parsetext(trade_no) + "," + ds.parsetext(req.TXDate) + "," + ds.parsetext(openid) + "," + ds.parsetext(payinfo.appid) + "," + ds.parsetext(payinfo.appkey) + "," + ds.parsetext(payinfo.partnerkey) + "," + ds.parsetext(payinfo.partnerid) + "," + ds.parsetext(fee_type) + "," + ds.parsetext(req.BSStoreCode) + ")", null, System.Data.CommandType.Text))
+                throw new Exception("交易创建失败！");
+        }
+        public static void updatestatus(DataAccess ds, string code, string out_trade_no, string txtype, string out_refund_no = "")
+        {
+            ds.RunQuery("update EB_ORDER_WX_OVERSEA set last_modify_date = sysdate, status = " + ds.parsetext(code) + " where status <> " + ds.parsetext(code) + " and txtype = " + ds.parsetext(txtype) + " and out_refund_no " + (out_refund_no == "" ? " is null " : " = " + ds.parsetext(out_refund_no)) + " and out_trade_no = " + ds.parsetext(out_trade_no), null, System.Data.CommandType.Text);
+        }
+        /// <summary>
+        /// 确认订单
+        /// </summary>
+        /// <param name="ds"></param>
+        /// <param name="status"></param>
+        /// <param name="result"></param>
+        public static void confirmorder(DataAccess ds, string status, wx_orderresult result)
+        {
+            ds.RunQuery("update EB_ORDER_WX_OVERSEA set last_modify_date = sysdate, trade_no = " + ds.parsetext(result.trade_no) + ",status = " + ds.parsetext(status) + ",actualfee = " + ds.parsetext(result.actualfee) + ",couponfee = " + ds.parsetext(result.couponfee) + ",openid = " + ds.parsetext(result.openid) + ",RESULTEXTOBJ = ''  where status <> '30' and out_refund_no is null and txtype = 'SA' and out_trade_no = " + ds.parsetext(result.out_trade_no), null, System.Data.CommandType.Text);
+        }
+        public static void confirmrefund(DataAccess ds, wx_payinfo payinfo, RequestHeader header, wx_orderresult result)
+        {
+            if (common.common.check_refundquery(ds, header, result.out_refund_no))
+                ds.RunQuery("update EB_ORDER_WX_OVERSEA set last_modify_date = sysdate, trade_no = " + ds.parsetext(result.trade_no) + ",status = '30',REFUND_ID = " + ds.parsetext(result.refund_id) + "  where status <> '30' and txtype = 'SR' and out_refund_no = " + ds.parsetext(result.out_refund_no) + " and 1 = 1 ", null, System.Data.CommandType.Text);
+            else
+                fillorder(ds, payinfo, header, result);
+        }
+        public static void fillorder(DataAccess ds, wx_payinfo payinfo, RequestHeader req, wx_orderresult result)
+        {
+            ds.RunQuery("insert into EB_ORDER_WX_OVERSEA(out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,crc,cashierno,terminal_type,out_refund_no,refund_id,trade_no,txdate,openid,actualfee,couponfee,appid,partnerkey,shopcode)values(" + ds.parse(result.out_trade_no) + ",'30'," + ds.parsetext("SA") + "," + ds.parsetext(req.TillID) + "," + ds.parsetext(req.StoreCode) + "," + ds.parsetext(req.MallID) + "," + ds.parsetext(result.total_fee) + "," + ds.parsetext(req.CRC) + "," + ds.parsetext(req.CashierNO) + "," + ds.parsetext(req.TerminalType) + "," + ds.parsetext(result.out_refund_no) + "," + ds.parsetext(result.refund_id) + "," + ds.parsetext(result.trade_no) + "," + ds.parsetext(req.TXDate) + "," + ds.parsetext(result.openid) + "," + ds.parsetext(result.actualfee) + "," + ds.parsetext(result.couponfee) + "," + ds.parsetext(payinfo.appid) + "," + ds.parsetext(payinfo.partnerkey) + "," + ds.parsetext(req.BSStoreCode) + ")", null, System.Data.CommandType.Text);
+        }
+    }
+}
