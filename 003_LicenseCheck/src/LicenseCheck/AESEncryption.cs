@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
 using System.IO;
+using Corelib;
 
 namespace LicenseCheck
 {
