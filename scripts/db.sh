@@ -12,9 +12,9 @@ start)
   mkdir -p "$RUN"
   if [ -S "$SOCK" ] && sql -e "select 1" >/dev/null 2>&1; then exit 0; fi
   rm -rf "$DATA"
-  mariadb-install-db --no-defaults --user=root --datadir="$DATA" --auth-root-authentication-method=normal >"$RUN/mariadb-install.log" 2>&1
+  mariadb-install-db --no-defaults --user=root --datadir="$DATA" --lower-case-table-names=1 --auth-root-authentication-method=normal >"$RUN/mariadb-install.log" 2>&1
   mariadbd --no-defaults --user=root --datadir="$DATA" --socket="$SOCK" --bind-address=127.0.0.1 \
-    --port="$DB_PORT" --pid-file="$RUN/mariadb.pid" --sql-mode=ORACLE --character-set-server=utf8mb4 \
+    --port="$DB_PORT" --lower-case-table-names=1 --pid-file="$RUN/mariadb.pid" --sql-mode=ORACLE --character-set-server=utf8mb4 \
     --log-error="$RUN/mariadb.err" &
   for i in $(seq 60); do sql -e "select 1" >/dev/null 2>&1 && break; sleep 0.5; done
   sql -e "create user if not exists app@'127.0.0.1' identified by 'app'; grant all on *.* to app@'127.0.0.1';"

@@ -59,9 +59,9 @@ namespace Accessment
                     if (Convert.ToInt32(dt.Rows[0]["THECOUNT"]) == count)
                     {
                         // Scores are added to a base of 100, so negative option scores act as
-                        // deductions; for example, options of -3 and -2 give 95. When the counts
-                        // match at zero, SCORE is DBNull and the conversion throws.
-                        ac.EB_TOTAL = 100 + Convert.ToInt32(dt.Rows[0]["SCORE"]);
+                        // deductions; for example, options of -3 and -2 give 95. With no scored
+                        // answer SCORE is DBNull and the total stays 100.
+                        ac.EB_TOTAL = 100 + (dt.Rows[0]["SCORE"] == DBNull.Value ? 0 : Convert.ToDecimal(dt.Rows[0]["SCORE"]));
                     }
                     else
                     {

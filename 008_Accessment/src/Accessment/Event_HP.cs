@@ -32,7 +32,7 @@ namespace Accessment
                 // Malformed base64 or data that is not an image throws here, before the event
                 // record is created.
                 Image img = Image.FromStream(new MemoryStream(Convert.FromBase64String(ev.EB_PIC)));   //byte[]数组到图片
-                string file = Filepath + @"\" + fileName;
+                string file = Path.Combine(Filepath, fileName);
                 // An existing file with the same event id is overwritten.
                 img.Save(file);
                 ev.EB_PIC = fileName;

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using Runtime_Library;
 using System.Linq;
-using AccessmentService;
 using System.Xml.Linq;
 using System.Reflection;
 using System.Web;

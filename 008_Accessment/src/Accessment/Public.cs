@@ -97,7 +97,7 @@ namespace Accessment
             switch (OperationType)
             {
                 case OperationEnum.Update: return UpdateSQL(list, TableName, pkNames);
-                case OperationEnum.Insert: return InsertSQL(list, TableName);
+                case OperationEnum.Create: return InsertSQL(list, TableName);
                 case OperationEnum.Delete: return DeleteSQL(list, TableName, pkNames);
                 case OperationEnum.UpdateNoCheck: return UpdateNoCheckSQL(list, TableName, pkNames);
                 default: return null;
@@ -347,7 +347,7 @@ namespace Accessment
             switch (OperationType)
             {
                 case OperationEnum.Update: return UpdateSQLParams(list, TableName, pkNames);
-                case OperationEnum.Insert: return InsertSQLParams(list, TableName);
+                case OperationEnum.Create: return InsertSQLParams(list, TableName);
                 case OperationEnum.Delete: return DeleteSQLParams(list, TableName, pkNames);
                 case OperationEnum.UpdateNoCheck: return UpdateNoCheckSQLParams(list, TableName, pkNames);
                 default: return null;

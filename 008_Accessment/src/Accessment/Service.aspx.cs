@@ -3,9 +3,6 @@ using System.Web;
 using System.Web.Script.Serialization;
 using System.Collections.Generic;
 using System.Text;
-using Util;
-using SYSBase.BLL;
-using SYSBase.Service;
 using SYSBase.Model;
 
 namespace Accessment
@@ -17,7 +14,7 @@ namespace Accessment
 
 		}
 
-		public void ProcessRequest(HttpContext context)
+		public override void ProcessRequest(HttpContext context)
 		{
 			var testObj = new LoginParam() { usercode = "ggg", pwd = "jjj" };
 			var testObj2 = new LoginParam() { usercode = "lll", pwd = "mmm" };
@@ -30,7 +27,7 @@ namespace Accessment
 
 			var s2 = Transform.JsonToObject<dynamic>(s);
 
-			List<LoginParam> list = s2.list;
+			List<LoginParam> list = Transform.JsonToList<LoginParam>(s2.list);
 
 			string id = s2.id;
 			string usercode = s2.list[0].usercode;

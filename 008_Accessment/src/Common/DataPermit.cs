@@ -169,6 +169,107 @@ namespace Common
             return mc;
         }
 
+        /// <summary>
+        /// 新增数据角色
+        /// </summary>
+        public static void Permission_DataPermit_Save(SYSBase.Model.EB_DATA_ROLE role)
+        {
+            using (DataAccess DA = new DataAccess())
+            {
+                DA.RunQuery("insert into EB_DATA_ROLE (EB_ROLE_CODE, EB_TEXT) values (?, ?)", new List<dsParams>() { new dsParams("EB_ROLE_CODE", role.EB_ROLE_CODE), new dsParams("EB_TEXT", role.EB_TEXT) });
+            }
+        }
+        /// <summary>
+        /// 修改数据角色名称
+        /// </summary>
+        public static void Permission_DataPermit_Update(SYSBase.Model.EB_DATA_ROLE role)
+        {
+            using (DataAccess DA = new DataAccess())
+            {
+                DA.RunQuery("update EB_DATA_ROLE set EB_TEXT = ? where EB_ROLE_CODE = ?", new List<dsParams>() { new dsParams("EB_TEXT", role.EB_TEXT), new dsParams("EB_ROLE_CODE", role.EB_ROLE_CODE) });
+            }
+        }
+        /// <summary>
+        /// 删除数据角色及其数据权限规则
+        /// </summary>
+        public static void Permission_DataPermit_Delete(string code)
+        {
+            using (DataAccess DA = new DataAccess())
+            {
+                DA.TransRunQuery(new List<TransParams>()
+                {
+                    new TransParams("delete from EB_DATAPERMIT_RULE where EB_RULE_CODE = ?", new List<dsParams>() { new dsParams("EB_RULE_CODE", code) }),
+                    new TransParams("delete from EB_DATA_ROLE where EB_ROLE_CODE = ?", new List<dsParams>() { new dsParams("EB_ROLE_CODE", code) })
+                });
+            }
+        }
+        /// <summary>
+        /// 获取数据角色，id 为空时返回全部
+        /// </summary>
+        public static IList<SYSBase.Model.EB_DATA_ROLE> Permission_GetDataRole(string id)
+        {
+            using (DataAccess DA = new DataAccess())
+            {
+                if (string.IsNullOrEmpty(id))
+                {
+                    return ConvertTable.ToList<SYSBase.Model.EB_DATA_ROLE>(DA.GetTable("select * from EB_DATA_ROLE order by EB_ROLE_CODE"));
+                }
+                return ConvertTable.ToList<SYSBase.Model.EB_DATA_ROLE>(DA.GetTable("select * from EB_DATA_ROLE where EB_ROLE_CODE = ?", new List<dsParams>() { new dsParams("EB_ROLE_CODE", id) }));
+            }
+        }
+        /// <summary>
+        /// 每个需要数据权限的权限编号（EB_ISDATAPERMIT = '1'）是否已为该数据角色设置规则
+        /// </summary>
+        public static Dictionary<string, bool> Get_DataPermitHaving(string data_role_code)
+        {
+            using (DataAccess DA = new DataAccess())
+            {
+                Dictionary<string, bool> result = new Dictionary<string, bool>();
+                DataTable DT = DA.GetTable("select p.STR_PERMIT_CODE, (select count(1) from EB_DATAPERMIT_RULE r where r.EB_PERMIT_CODE = p.STR_PERMIT_CODE and r.EB_RULE_CODE = ?) as THECOUNT from EB_PERMITINFO p where p.EB_ISDATAPERMIT = '1'", new List<dsParams>() { new dsParams("EB_RULE_CODE", data_role_code) });
+                foreach (DataRow row in DT.Rows)
+                {
+                    result[row["STR_PERMIT_CODE"].ToString()] = Convert.ToInt32(row["THECOUNT"]) > 0;
+                }
+                return result;
+            }
+        }
+        /// <summary>
+        /// 保存数据角色在某权限上的规则：替换原有的条件及明细，规则指向新条件，规则描述为条件的 EB_JSON
+        /// </summary>
+        public static bool SaveDataPermit(global::Model.EB_CONDITION obj, List<global::Model.EB_CONDITION_DETAIL> details, string rolecode, string permitcode)
+        {
+            using (DataAccess DA = new DataAccess())
+            {
+                List<TransParams> l_tp = new List<TransParams>();
+                string old = DA.GetStringValue("select EB_CONTRALID from EB_DATAPERMIT_RULE where EB_RULE_CODE = ? and EB_PERMIT_CODE = ?", new List<dsParams>() { new dsParams("EB_RULE_CODE", rolecode), new dsParams("EB_PERMIT_CODE", permitcode) });
+                if (old != "")
+                {
+                    l_tp.Add(new TransParams("delete from EB_CONDITION_DETAIL where EB_CONDITION_ID = ?", new List<dsParams>() { new dsParams("EB_CONDITION_ID", old) }));
+                    l_tp.Add(new TransParams("delete from EB_CONDITION where EB_ID = ?", new List<dsParams>() { new dsParams("EB_ID", old) }));
+                }
+                l_tp.Add(new TransParams("delete from EB_DATAPERMIT_RULE where EB_RULE_CODE = ? and EB_PERMIT_CODE = ?", new List<dsParams>() { new dsParams("EB_RULE_CODE", rolecode), new dsParams("EB_PERMIT_CODE", permitcode) }));
+                l_tp.Add(new TransParams("insert into EB_CONDITION (EB_ID, EB_MODULE, EB_JSON, EB_ISDEFAULT, EB_ISDATARULE, EB_LASTMODIFYBY) values (?, ?, ?, ?, ?, ?)", new List<dsParams>()
+                {
+                    new dsParams("EB_ID", obj.EB_ID), new dsParams("EB_MODULE", obj.EB_MODULE), new dsParams("EB_JSON", obj.EB_JSON),
+                    new dsParams("EB_ISDEFAULT", obj.EB_ISDEFAULT), new dsParams("EB_ISDATARULE", obj.EB_ISDATARULE), new dsParams("EB_LASTMODIFYBY", obj.EB_LASTMODIFYBY)
+                }));
+                foreach (var d in details ?? new List<global::Model.EB_CONDITION_DETAIL>())
+                {
+                    l_tp.Add(new TransParams("insert into EB_CONDITION_DETAIL (EB_ID, EB_NAME, EB_PARENT_ID, EB_TYPE, EB_FIELD, EB_VALUE, EB_TREM, EB_LOGIC, EB_ATTTYPE, EB_CONDITION_ID) values (?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", new List<dsParams>()
+                    {
+                        new dsParams("EB_ID", d.EB_ID), new dsParams("EB_NAME", d.EB_NAME), new dsParams("EB_PARENT_ID", d.EB_PARENT_ID), new dsParams("EB_TYPE", d.EB_TYPE),
+                        new dsParams("EB_FIELD", d.EB_FIELD), new dsParams("EB_VALUE", d.EB_VALUE), new dsParams("EB_TREM", d.EB_TREM), new dsParams("EB_LOGIC", d.EB_LOGIC),
+                        new dsParams("EB_ATTTYPE", d.EB_ATTTYPE), new dsParams("EB_CONDITION_ID", obj.EB_ID)
+                    }));
+                }
+                l_tp.Add(new TransParams("insert into EB_DATAPERMIT_RULE (EB_RULE_CODE, EB_PERMIT_CODE, EB_CONTRALID, EB_RULE_TEXT) values (?, ?, ?, ?)", new List<dsParams>()
+                {
+                    new dsParams("EB_RULE_CODE", rolecode), new dsParams("EB_PERMIT_CODE", permitcode), new dsParams("EB_CONTRALID", obj.EB_ID), new dsParams("EB_RULE_TEXT", obj.EB_JSON)
+                }));
+                return DA.TransRunQuery(l_tp);
+            }
+        }
+
     }
     public class EB_P_TABLES
     {

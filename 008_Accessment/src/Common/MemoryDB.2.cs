@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 
 namespace Common
 {
-    public partial class MemoryDB:IDisposable
+    public partial class MemoryDB
     {
         #region 内存查询处理开始
 

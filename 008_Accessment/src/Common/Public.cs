@@ -174,9 +174,9 @@ namespace Common
             string TableName = TabelNameAndPK.Key; IList<string> pkNames = TabelNameAndPK.Value;
             switch (OperationType)
             {
-                case OperationEnum.UpdateSQL: return UpdateSQL<T>(list, TableName, pkNames);
-                case OperationEnum.InsertSQL: return InsertSQL<T>(list, TableName);
-                case OperationEnum.DeleteSQL: return DeleteSQL<T>(list, TableName, pkNames);
+                case OperationEnum.Update: return UpdateSQL<T>(list, TableName, pkNames);
+                case OperationEnum.Create: return InsertSQL<T>(list, TableName);
+                case OperationEnum.Delete: return DeleteSQL<T>(list, TableName, pkNames);
                 default: return null;
             }
         }

@@ -59,11 +59,11 @@ namespace Common
 
                     if (sp != null)
                     {
-                        sql += " order by " + sp.Field + (sp.SortDirection == SortDirectionMemory.Asc ? "" : " desc ");
+                        sql += " order by " + sp.Field + (sp.SortDirection == Direction.ASC ? "" : " desc ");
                     }
 
                     if (isPager)
-                        sql = da.datapagerSql(pageno, pagesize, sql);
+                        sql = da.datapagerSql(pageno, pagesize, sql, null);
 
                     mr.result = da.GetTable(sql);
                     mr.result.TableName = "Data";

@@ -6,7 +6,6 @@ using SYSBase.DAL;
 
 using System.Data;
 using Common;
-using Transform;
 
 namespace SYSBase
 {
@@ -210,7 +209,7 @@ namespace SYSBase
         /// Looks up the rule that binds a data role to a permit.
         /// </summary>
         [OperationContract]
-        EB_DATAPERMIT_RULE GetDataPermit(string role, string permit);
+        SYSBase.Model.EB_DATAPERMIT_RULE GetDataPermit(string role, string permit);
 
 
         /// <summary>

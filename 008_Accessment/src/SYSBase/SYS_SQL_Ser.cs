@@ -318,7 +318,7 @@ namespace SYSBase
         /// Looks up the single rule row for a role and permit pair; returns null when none matches,
         /// because of FirstOrDefault.
         /// </summary>
-        public EB_DATAPERMIT_RULE GetDataPermit(string role, string permit)
+        public SYSBase.Model.EB_DATAPERMIT_RULE GetDataPermit(string role, string permit)
         {
             // Only the column names are literal text; the values are appended after passing
             // through da.parse.
@@ -331,7 +331,7 @@ namespace SYSBase
                 sbsql.Append(" AND EB_PERMIT_CODE=");
                 sbsql.Append(da.parse(permit));
                 // If several rows match, only the first one in table order is returned.
-                return ConvertTable.ToList<EB_DATAPERMIT_RULE>(da.GetTable(sbsql.ToString())).FirstOrDefault();
+                return ConvertTable.ToList<SYSBase.Model.EB_DATAPERMIT_RULE>(da.GetTable(sbsql.ToString())).FirstOrDefault();
             }
         }
 

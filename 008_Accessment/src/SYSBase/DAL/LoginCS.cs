@@ -68,6 +68,7 @@ namespace SYSBase.DAL
                     user.StrText = dtUser.Rows[0]["STR_TEXT"].ToString();
                     user.StrUserCode = dtUser.Rows[0]["STR_USER_CODE"].ToString();
                     user.StrZipCode = dtUser.Rows[0]["STR_ZIP_CODE"].ToString();
+                    user.EbDataPermit = dtUser.Rows[0]["EB_DATAPERMIT"].ToString();
                
                     List<PermitInfo> lstPermit = new List<PermitInfo>();
                     foreach (DataRow item in dtPermit.Rows)

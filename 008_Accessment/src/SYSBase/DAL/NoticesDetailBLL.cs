@@ -1,4 +1,3 @@
-using ResPos.Bussiness.Units;
 using Runtime_Library;
 using System;
 using System.Collections;

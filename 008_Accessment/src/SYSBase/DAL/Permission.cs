@@ -1,6 +1,4 @@
-using MelnoTiaDal;
 using SYSBase;
-using SYSBase.Common;
 using SYSBase.Model;
 using System;
 using System.Collections;
