@@ -1,24 +1,17 @@
 using System;
-using Tamir.SharpSsh.jsch;
 using System.Security.Cryptography;
 using System.Web;
 using System.IO.Compression;
 using System.Net.Sockets;
-using Keystore.SpObject;
 using System.Xml.Serialization;
 using System.Web.Security;
 using System.Data.OracleClient;
-using PaymentHandlerv2;
 using System.Net.Security;
 using Renci.SshNet.Common;
 using Renci.SshNet.Messages.Authentication;
 using Renci.SshNet;
 using System.Web.Services;
-using Com.Alipay;
-using AopSdk;
-using TopSdk;
 using Newtonsoft.Json;
-using RenlaVio;
 namespace SelriTo
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Configuration;
 using System.Web;
-using Tamir.SharpSsh;
 using Renci.SshNet;
 
 namespace SelriTo

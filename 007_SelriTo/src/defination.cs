@@ -1,21 +1,16 @@
-using ApiCommon;
-using Business;
 using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Weixin;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Aop.Api;
-using Com.Alipay;
 using System.Management;
 using Top.Api;
 using Top.Api.Request;
 using Top.Api.Response;
 using System.ServiceModel;
 using System.ServiceModel.Description;
-using CloudAPI_csharp.GateWay;
 using System.Xml.Serialization;
 namespace SelriTo
 {

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Corelib;
 using System.Data;
-using Alipay.Business;
 using System.Xml;
 using System.Security.Cryptography;
 using System.Web;
 using System.Configuration;
-using Alipay;
 using Newtonsoft.Json;
-using Alipay.Model;
-using DormeVia;
 using Newtonsoft.Json.Linq;
 
 namespace SelriTo.AlipayOverSea
@@ -180,7 +176,7 @@ namespace SelriTo.AlipayOverSea
                                 BuyerID = node.SelectSingleNode("alipay_buyer_login_id").InnerText,
                                 RefundOutID = "",
                                 RefundTradeNO = "",
-                                ExtResult = root.SelectSingleNode("payment_inst") == null ? "" : root.SelectSingleNode("payment_inst").InnerText
+                                ExtResult = node.SelectSingleNode("payment_inst") == null ? "" : node.SelectSingleNode("payment_inst").InnerText
                             };
                             ExtValue ev = new ExtValue();
                             ev.Add("FEE_TYPE", node.SelectSingleNode("currency").InnerText);
@@ -218,7 +214,7 @@ namespace SelriTo.AlipayOverSea
             }
             catch (Exception ex)
             {
-                ResHeader.ErrorCode = "403";
+                ResHeader.ErrorCode = (ResHeader.ErrorCode == "100") ? "403" : ResHeader.ErrorCode;
                 throw new Exception("接口执行时异常:" + ex.Message);
             }
 
@@ -395,7 +391,7 @@ namespace SelriTo.AlipayOverSea
             }
             catch (Exception ex)
             {
-                ResHeader.ErrorCode = "403";
+                ResHeader.ErrorCode = (ResHeader.ErrorCode == "100") ? "403" : ResHeader.ErrorCode;
                 throw new Exception("接口执行时异常:" + ex.Message);
             }
 

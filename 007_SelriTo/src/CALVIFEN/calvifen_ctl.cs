@@ -15,7 +15,7 @@ namespace SelriTo.CALVIFEN
         public precreate_result precreate(DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
             if (seq != null) seq = seq.PadLeft(20, '0');
-            ExtValue userinfo = this.GetUser(ds, Request.Header);
+            ExtValue userinfo = GetUser(ds, Request.Header);
             PrecreateRequest reqinfo = Request;
 
             precreate_result PR = null;
@@ -50,7 +50,7 @@ namespace SelriTo.CALVIFEN
         public OrderResult createandpay(DataAccess ds, string seq, CreateAndPayRequest Request, ref ResponseHeader ResHeader)
         {
             if (seq != null) seq = seq.PadLeft(20, '0');
-            ExtValue userinfo = this.GetUser(ds, Request.Header);
+            ExtValue userinfo = GetUser(ds, Request.Header);
             CreateAndPayRequest reqinfo = Request;
 
             OrderResult OR = null;

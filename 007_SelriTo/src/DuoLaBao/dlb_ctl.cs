@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Web;
 using System.Web.Script.Serialization;
 using Corelib;
-using DuolabaoDemo;
 using SelriTo.common;
 using System.Web.SessionState;
 
@@ -47,9 +46,7 @@ namespace SelriTo.DuoLaBao
             if (ConfigurationSettings.AppSettings["DLB_model"] == "1")
             {
                 agentshopno = ds.GetStringValue(@"select xf_duolabaoid from xf_store_dlb 
-                            where xf_storecode=?", new List<dsParams>{ new dsParams{
-                    ParamName = "xf_storecode",
-                    Value = Request.Header.StoreCode }},
+                            where xf_storecode=?", new List<dsParams>{ new dsParams("xf_storecode", Request.Header.StoreCode)},
                     CommandType.Text);
                 postdata.Add("shopNum", string.IsNullOrEmpty(agentshopno) ? Request.Header.StoreCode : agentshopno);
             }
@@ -111,8 +108,7 @@ namespace SelriTo.DuoLaBao
             if(ConfigurationSettings.AppSettings["DLB_model"] == "1")
             {
                  agentshopno = ds.GetStringValue(@"select xf_duolabaoid from xf_store_dlb 
-                    where xf_storecode=?", new List<dsParams>{ new dsParams{
-                    ParamName = "xf_storecode", Value = dt.Rows[0]["STORECODE"].ToString() }},
+                    where xf_storecode=?", new List<dsParams>{ new dsParams("xf_storecode", dt.Rows[0]["STORECODE"].ToString())},
                     CommandType.Text);
                   postdata.Add("shopNum", string.IsNullOrEmpty(agentshopno)? dt.Rows[0]["STORECODE"].ToString():agentshopno);
             }
@@ -171,8 +167,7 @@ namespace SelriTo.DuoLaBao
             if(ConfigurationSettings.AppSettings["DLB_model"] == "1")
             {
                  agentshopno = ds.GetStringValue(@"select xf_duolabaoid from xf_store_dlb 
-                    where xf_storecode=?", new List<dsParams>{ new dsParams{
-                    ParamName = "xf_storecode", Value = dt.Rows[0]["STORECODE"].ToString() }},
+                    where xf_storecode=?", new List<dsParams>{ new dsParams("xf_storecode", dt.Rows[0]["STORECODE"].ToString())},
                     CommandType.Text);
                   postdata.Add("shopNum", string.IsNullOrEmpty(agentshopno)? dt.Rows[0]["STORECODE"].ToString():agentshopno);
             }

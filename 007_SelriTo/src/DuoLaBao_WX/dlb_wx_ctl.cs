@@ -187,13 +187,13 @@ namespace SelriTo.DuoLaBao_WX
                        ExtResult = cmd
                    };
                }
-            , () => resp.errorCode.ToString() + " " + resp.errorMsg//对话失败返回信息
-            , () => resp.errorCode.ToString() + " " + resp.errorMsg//交易失败返回信息
             , ref OR
             , ref ResHeader
             , ds
             , Request
             , seq
+            , () => resp.errorCode.ToString() + " " + resp.errorMsg//对话失败返回信息
+            , () => resp.errorCode.ToString() + " " + resp.errorMsg//交易失败返回信息
             , exV);
 
             return OR;

@@ -204,7 +204,7 @@ namespace SelriTo.IxsaRix
                     OR = new OrderResult()
                     {
                         ExtResult = root.SelectSingleNode("item/msg").InnerText,
-                        OutID = "",
+                        OutID = Request.RequestParam.OutID,
                         Status = "30",
                         TotalFee = Request.RequestParam.TotalFee,
                         ActualFee = "",
@@ -289,7 +289,7 @@ namespace SelriTo.IxsaRix
                     OR = new OrderResult()
                     {
                         ExtResult = root.SelectSingleNode("item/msg").InnerText,
-                        OutID = "",
+                        OutID = Request.RequestParam.OutID,
                         Status = "30",
                         TotalFee = Request.RequestParam.TotalFee,
                         ActualFee = "",

@@ -113,7 +113,7 @@ namespace SelriTo.JalmeLin
                     };
                 },
 
-            ref OR, ref ResHeader, ds, Request, seq, () => root.SelectSingleNode("return_code").InnerText,
+            ref OR, ref ResHeader, ds, Request, seq,
                                       () => root.SelectSingleNode("return_code").InnerText + " " + root.SelectSingleNode("return_desc").InnerText,
                                       () => root.SelectSingleNode("return_code").InnerText + " " + root.SelectSingleNode("return_desc").InnerText, null);
             #endregion

@@ -18,7 +18,7 @@ namespace SelriTo.MeiTuan
     {
         public static readonly string ServerUrl = "http://api.mallmaiton.meituan.com/api/";
 
-        public common.precreate_result precreate(Corelib.DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
+        public precreate_result precreate(Corelib.DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
             ResHeader.ErrorCode = "130";
             throw new Exception("该支付方式暂不支持该功能");
@@ -26,7 +26,7 @@ namespace SelriTo.MeiTuan
 
         public OrderResult createandpay(Corelib.DataAccess ds, string seq, CreateAndPayRequest Request, ref ResponseHeader ResHeader)
         {
-            common.ExtValue l_extvalue = common.common.get_payinfo(ds, Request.Header, "MT_app_key");
+            ExtValue l_extvalue = common.common.get_payinfo(ds, Request.Header, "MT_app_key");
             string l_mt_app_key = l_extvalue["MT_app_key"];
             l_extvalue.Remove("MT_app_key");
             l_extvalue.Add("paycode_token", Request.RequestParam.DynamicID);
@@ -90,7 +90,7 @@ namespace SelriTo.MeiTuan
 
         public OrderResult orderquery(Corelib.DataAccess ds, OrderQueryRequest Request, ref ResponseHeader ResHeader)
         {
-            common.ExtValue l_extvalue = common.common.get_payinfo(ds, Request.Header, "MT_app_key");
+            ExtValue l_extvalue = common.common.get_payinfo(ds, Request.Header, "MT_app_key");
             string l_mt_app_key = l_extvalue["MT_app_key"];
             l_extvalue.Remove("MT_app_key");
             OrderResult OR = null;
@@ -140,7 +140,7 @@ namespace SelriTo.MeiTuan
 
         public OrderResult refund(Corelib.DataAccess ds, string seq, RefundRequest Request, ref ResponseHeader ResHeader)
         {
-            common.ExtValue l_extvalue = common.common.get_payinfo(ds, Request.Header, "MT_app_key");
+            ExtValue l_extvalue = common.common.get_payinfo(ds, Request.Header, "MT_app_key");
             string l_mt_app_key = l_extvalue["MT_app_key"];
             l_extvalue.Remove("MT_app_key");
             OrderResult OR = null;
@@ -162,12 +162,12 @@ namespace SelriTo.MeiTuan
                 {
                     TotalFee = Request.RequestParam.RefundAmount,
                     OutID = dt.Rows[0]["OUT_ID"].ToString(),
-                    TradeNO = seq,
+                    TradeNO = Respose.orderid,
                     TXdate = dt.Rows[0]["txdate"].ToString(),
                     OfficialDate = common.common.get_ofldate(ds, Request.Header, "SR", seq),
                     TXType = "SR",
                     Status = "30",
-                    RefundOutID = Respose.orderid,
+                    RefundOutID = seq,
                     RefundTradeNO = Respose.orderid,
                     BuyerID = ""
                 };
@@ -280,9 +280,9 @@ namespace SelriTo.MeiTuan
         /// </summary>
         /// <param name="Header"></param>
         /// <returns></returns>
-        static common.ExtValue GetUser(Corelib.DataAccess ds, RequestHeader Header)
+        static ExtValue GetUser(Corelib.DataAccess ds, RequestHeader Header)
         {
-            common.ExtValue stu = new common.ExtValue();
+            ExtValue stu = new ExtValue();
             stu = common.common.get_payinfo(ds, Header, "MT_app_key");
             return stu;
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using Top.Api;
 using Top.Api.Request;
 using Top.Api.Response;
-using Top.Api.Domain;
 using Corelib;
 using System.Data;
 using System.Configuration;
@@ -56,14 +55,14 @@ namespace SelriTo.MiaoJie20
             ResHeader.ResObj = common.common.ObjToJson(resp);
             // Only TRADE_SUCCESS builds OR. TRADE_FINISHED reports that the voucher was already
             // verified. Any other status asks the cashier to check the voucher and enter it again.
-            common.proxy.createandpay_proxy(() => resp != null && string.IsNullOrEmpty(resp.ErrCode) || resp.OnsiteTradeQueryResponse != null,
+            common.proxy.createandpay_proxy(() => resp != null && string.IsNullOrEmpty(resp.ErrCode) && resp.OnsiteTradeQueryResponse != null,
                 () => resp.OnsiteTradeQueryResponse.TradeStatus == "TRADE_SUCCESS", new string[0],
                 () => resp.OnsiteTradeQueryResponse.TradeStatus, orderquery, () =>
                    {
                        OR = new OrderResult() { OutID = seq, Status = "30", TotalFee = resp.OnsiteTradeQueryResponse.TotalAmount.ToString(), ActualFee = resp.OnsiteTradeQueryResponse.InvoiceAmount.ToString(),
                        CouponFee = resp.OnsiteTradeQueryResponse.StoreTotalMarketingFee.ToString(), TradeNO = resp.OnsiteTradeQueryResponse.TradeNo, RefundOutID = "",
                        RefundTradeNO = "", OfficialDate = common.common.get_ofldate(ds, Request.Header, "SA", seq), BuyerID = resp.OnsiteTradeQueryResponse.BuyerId.ToString(),
-                       TXdate = Request.Header.TXDate, TXType = "SA", ExtResult = GetPayChannel(resp.OnsiteTradeQueryResponse.StoreTotalMarketingFee.ToString(),Request.RequestParam.TotalFee)};
+                       TXdate = Request.Header.TXDate, TXType = "SA", ExtResult = GetPayChannel(resp.OnsiteTradeQueryResponse.StoreTotalMarketingFee.ToString(),resp.OnsiteTradeQueryResponse.TotalAmount.ToString())};
                    }, ref OR, ref ResHeader,
                  ds, Request, seq, () =>
                    resp.OnsiteTradeQueryResponse.TradeStatus == "TRADE_FINISHED"?

@@ -4,11 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Top.Api;
-using Top.Api.Util;
 using Top.Api.Request;
 using Top.Api.Response;
-using Com.Alipay;
-using Com.Alipay.Domain;
 using Corelib;
 
 namespace SelriTo.MiaoJie20

@@ -236,7 +236,7 @@ namespace SelriTo.WoSai
             },
             new string[] { "PAY_IN_PROGRESS" }, () =>
             {
-                return resp.result_code;
+                return resp.biz_response.result_code;
             }, orderquery, () =>
             {
                 OR = new OrderResult
@@ -489,7 +489,7 @@ namespace SelriTo.WoSai
                     TotalFee = Request.RequestParam.RefundAmount,
                     OutID = dt3.Rows[0]["OUT_ID"].ToString(),
                     TradeNO = dt3.Rows[0]["TRADE_NO"].ToString(),
-                    TXdate = resp.channel_finish_time,
+                    TXdate = resp.biz_response.data.channel_finish_time,
                     OfficialDate = common.common.get_ofldate(ds, Request.Header, "SR", seq),
                     TXType = "SR",
                     Status = "30",
@@ -501,7 +501,7 @@ namespace SelriTo.WoSai
             {
                 // A FAIL business result returns its error code and message; otherwise the status
                 // is reported with the text explaining SUCCESS and FAIL.
-                return resp.biz_response.result_code == "FAIL" ? resp.biz_response.error_code + " " + resp.biz_response.error_message : "退款状态为：" + resp.status + " （SUCCESS：退单成功  FAIL：退单失败）";
+                return resp.biz_response.result_code == "FAIL" ? resp.biz_response.error_code + " " + resp.biz_response.error_message : "退款状态为：" + resp.biz_response.data.status + " （SUCCESS：退单成功  FAIL：退单失败）";
             }, () =>
             {
                 return resp.error_code.ToString() + " " + resp.error_message.ToString();

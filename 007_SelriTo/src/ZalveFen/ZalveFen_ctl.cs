@@ -12,7 +12,7 @@ using System.Security.Cryptography;
 using System.Data;
 using System.Web.Hosting;
 using Newtonsoft.Json.Linq;
-using ZalveFen_obj;
+using static SelriTo.ZalveFen.ZalveFen_obj;
 using SelriTo.common;
 using System.Configuration;
 

@@ -127,6 +127,7 @@ namespace SelriTo.ZhongXin
                 // The new RequestHeader is replaced straight away by the original header, so
                 // reverse signs and queries with the caller's till data.
                 r.Header = Request.Header;
+                r.RequestParam = new orderquery_param();
                 r.RequestParam.OutID=seq;
                 r.RequestParam.TotalFee = Request.RequestParam.TotalFee;
                 reverse(ds, r, ref ResHeader);

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Data;
 using System.Xml.Serialization;
 using Corelib;
-using SelriTo.ZXYH;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
 using SelriTo.baidu;
@@ -83,7 +82,7 @@ namespace SelriTo.common
                         throw new Exception("接口执行时异常:请求的订单号超过补录时间或销售店铺，收银机终端不一致");
                     }
                     //补录请求
-                    OR.TXdate = HttpContext.Current.Items.Contains("query_org_date") ? (HttpContext.Current.Items["query_org_date"] as string).Substring(0, 10) : Request.Header.TXDate;
+                    OR.TXdate = HttpContext.Current.Items.Contains("query_org_date") ? Convert.ToDateTime(HttpContext.Current.Items["query_org_date"] as string).ToString("yyyyMMddHHmmss") : Request.Header.TXDate;
                     OR.TXType = "SA";
                     OR.OfficialDate = HttpContext.Current.Items.Contains("query_org_date") ? objhelper.ConvertDate(HttpContext.Current.Items["query_org_date"] as string) : objhelper.ConvertDate(DateTime.Now.ToString());
                     fillorder(ds, Request.Header, OR, ev);
@@ -243,6 +242,17 @@ namespace SelriTo.common
 
             ds.RunQuery(sql);
         }
+
+        /// <summary>
+        /// 查询订单后确认交易
+        /// </summary>
+        public static void confirmtransaction(DataAccess ds, RequestHeader req, ref OrderResult result, ExtValue extval)
+        {
+            if (result != null)
+            {
+                confirmorder(ds, req, "30", result, extval);
+            }
+        }
         public static void confirmorder_topup(DataAccess ds, RequestHeader req, string status, OrderResult result, ExtValue extval = null)
         {
             Mapping_Topup map = new Mapping_Topup(req.Type);
@@ -297,16 +307,16 @@ namespace SelriTo.common
                 }
             }
             else { 
-                if(string.IsNullOrEmpty(req.Type))
+                if(string.IsNullOrEmpty(result.TradeNO))
                 {
-                    if (result.TXType != "SYRINIX_ZFB")
+                    if (req.Type != "SYRINIX_ZFB")
                     {
                         throw new Exception("收单行流水号不能为空！");
                     }
 
                 }
             }
-            string aa=ds.GetStringValue("select 1 from "+map.TABLE()+" where TXTYPE = "+ds.parsetext(result.TXType)+" and "+map.OutID()+" = "+ds.parsetext(result.OutID.Trim())+" and "+map.TradeNO()+" = "+ds.parsetext(result.TradeNO.Trim())+(string.IsNullOrEmpty(result.RefundOutID)?"":(" and "+map.RefundOutID()+" = "+ds.parsetext(result.RefundOutID.Trim())))+(string.IsNullOrEmpty(result.RefundTradeNO)?"":(" and "+map.RefundTradeNO()+" = "+ds.parsetext(result.RefundTradeNO.Trim()))));
+            string aa=ds.GetStringValue("select 1 from "+map.TABLE()+" where TXTYPE = "+ds.parsetext(result.TXType)+" and "+map.OutID()+" = "+ds.parsetext(result.OutID.Trim())+" and "+map.TradeNO()+" = "+ds.parsetext((result.TradeNO ?? "").Trim())+(string.IsNullOrEmpty(result.RefundOutID)?"":(" and "+map.RefundOutID()+" = "+ds.parsetext(result.RefundOutID.Trim())))+(string.IsNullOrEmpty(result.RefundTradeNO)?"":(" and "+map.RefundTradeNO()+" = "+ds.parsetext(result.RefundTradeNO.Trim()))));
 
             if (aa == "")
             {
@@ -390,8 +400,6 @@ namespace SelriTo.common
                     return new SelriTo.baidu.baidu_ctl();
                 case "CALVIFEN":
                     return new SelriTo.CALVIFEN.calvifen_ctl();
-                case "YD":
-                    return new SelriTo.YouDian.wx_ctl();
                 case "ZX":
                     return new SelriTo.ZhongXin.wx_ctl();
                 case "DJ_ALI":
@@ -419,21 +427,12 @@ namespace SelriTo.common
                     return new SelriTo.MiaoJie20.mj20_ctl();
                 case "MJ20Q":
                     return new SelriTo.MiaoJie20.mj20Q_ctl();
-                case "JD":
-                    return new SelriTo.JingDong.jd_ctl();
                 case "SPRS_WX":
                 case "SPRS_ZFB":
                     return new SelriTo.MelleTec.sprs_ctl();
                 case "HM_ZFB":
                 case "HM_WX":
                     return new SelriTo.ZalveFen.ZalveFen_ctl();
-                case "ZXYH_WX":
-                case "ZXYH_ZFB":
-                    return new SelriTo.ZXYH.ZXYH_ctl();
-                case "YD2_ZFB":
-                    return new SelriTo.YouDian2.ctl();
-                case "BF_YD2_WX":
-                    return new SelriTo.BeiFu.ctl();
                 default:
                     throw new Exception("指定的支付方式不存在");
             }

@@ -51,7 +51,7 @@ namespace SelriTo.common
             third_respnse response = Parse(ResHeader.ResObj, Operation.createandpay);
             // orderquery is passed as a method group. It is virtual, so the proxy calls any
             // override for follow-up queries.
-            proxy.createandpay_proxy(() => { return response.status; }, () => { return response.status; }, response.fields, () => { return response.fields_value; }, orderquery, () =>
+            proxy.createandpay_proxy(() => { return (response != null); }, () => { return response.status; }, response.fields, () => { return response.fields_value; }, orderquery, () =>
             {
                 OR = new OrderResult()
                 {
@@ -102,7 +102,7 @@ namespace SelriTo.common
             {
                 // The same channel trade number fills both TradeNO and RefundTradeNO. This
                 // refund's own sequence becomes RefundOutID.
-                OR = new OrderResult() { TotalFee = Request.RequestParam.RefundAmount, OutID = refund_dt.Rows[0]["OUT_ID"].ToString(), TradeNO = response.tradeno, TXdate = refund_dt.Rows[0]["txdate"].ToString(), OfficialDate = common.get_ofldate(ds, Request.Header, "SR", tseq), TXType = "SR", Status = "30", RefundOutID = tseq, RefundTradeNO = response.tradeno, BuyerID = "" };
+                OR = new OrderResult() { TotalFee = Request.RequestParam.RefundAmount, OutID = refund_dt.Rows[0][new Mapping(Request.Header.Type).OutID()].ToString(), TradeNO = response.tradeno, TXdate = refund_dt.Rows[0]["txdate"].ToString(), OfficialDate = common.get_ofldate(ds, Request.Header, "SR", tseq), TXType = "SR", Status = "30", RefundOutID = tseq, RefundTradeNO = response.tradeno, BuyerID = "" };
             }, ref OR, ref ResHeader, ds, Request, () => { return response.error_msg; }, () => { return response.error_msg; }, null);
             return OR;
 

@@ -41,14 +41,6 @@ namespace SelriTo.melviren_service {
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public interface ReqApiPortType {
-        
-        [System.ServiceModel.OperationContractAttribute(Action="http://service.example/service/reqApi", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
-        ReqApiResponse ReqApi(ReqApiRequest request);
-    }
-    
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     public class ReqApiPortTypeClient : System.ServiceModel.ClientBase<ReqApiPortType>, ReqApiPortType {
 

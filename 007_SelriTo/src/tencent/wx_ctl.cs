@@ -28,7 +28,8 @@ namespace SelriTo.tencent
         public static string TTKEY = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["TTKEY"]) ? "test" : System.Configuration.ConfigurationSettings.AppSettings["TTKEY"];
         public static string isunderTT = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["isunderTT"]) ? "0" : System.Configuration.ConfigurationSettings.AppSettings["isunderTT"];
 
-        public static string urlheader = "https://api.mch.weixin.qq.com/pay/";
+        public static string wxpay_host = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["wxpay_host"]) ? "https://api.mch.weixin.qq.com/" : System.Configuration.ConfigurationSettings.AppSettings["wxpay_host"];
+        public static string urlheader = wxpay_host + "pay/";
 
         public precreate_result precreate(DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
@@ -400,7 +401,7 @@ namespace SelriTo.tencent
 
 
             // Refunds go to the secapi path, which requires the merchant client certificate.
-            string res = webpost(RequestBuilder(l_kv, payinfo["partnerkey"]), "https://api.mch.weixin.qq.com/secapi/pay/refund", ref ResHeader, certpath, certpwd);
+            string res = webpost(RequestBuilder(l_kv, payinfo["partnerkey"]), wxpay_host + "secapi/pay/refund", ref ResHeader, certpath, certpwd);
             ResHeader.ResObj = res;
 
 
@@ -548,7 +549,7 @@ namespace SelriTo.tencent
 
 
             // Reversal also uses the certificate-protected secapi path.
-            string res = webpost(RequestBuilder(l_kv, payinfo["partnerkey"]), "https://api.mch.weixin.qq.com/secapi/pay/reverse", ref ResHeader, certpath, certpwd);
+            string res = webpost(RequestBuilder(l_kv, payinfo["partnerkey"]), wxpay_host + "secapi/pay/reverse", ref ResHeader, certpath, certpwd);
             ResHeader.ResObj = res;
 
             XmlDocument xd = new XmlDocument();
@@ -599,9 +600,8 @@ namespace SelriTo.tencent
             #region 查询订单处理
 
 
-            // The bill text is turned back into bytes with the machine's default code page, and
-            // the proxy parses that stream.
-            var array = Encoding.Default.GetBytes(RemoteInfo);
+            // The bill text is turned back into GBK bytes, the code page the proxy reads.
+            var array = Encoding.GetEncoding("GBK").GetBytes(RemoteInfo);
 
             // A body starting with '<' is an XML error reply; anything else is the CSV bill. The
             // error-message lambda parses the XML only in that case.
