@@ -88,6 +88,97 @@ create table EB_CONDITION (
   EB_LASTMODIFYBY varchar2(40)
 );
 
+-- Rows of a saved condition (IService_Svc.PickupSave, Query 拾取器明细查询; ISYS.SaveDataPermit)
+create table if not exists EB_CONDITION_DETAIL (
+  EB_ID varchar2(40) primary key,
+  EB_NAME varchar2(200),
+  EB_PARENT_ID varchar2(40),
+  EB_TYPE varchar2(40),
+  EB_FIELD varchar2(100),
+  EB_VALUE varchar2(4000),
+  EB_TREM varchar2(40),
+  EB_LOGIC varchar2(40),
+  EB_ATTTYPE varchar2(40),
+  EB_CONDITION_ID varchar2(40)
+);
+
+-- Malls (IService_Svc.MallEdit, Query Mall): every property of Model.XF_BSMALLID is a column
+create table XF_BSMALLID (
+  XF_MALLID varchar2(40) primary key
+);
+
+-- System service (SYSBase.ISYS): parameters, data roles, conditions, dimensions, tasks, notices, log
+create table EB_SYSPARAM (
+  STR_KEY varchar2(100) primary key,
+  STR_VALUE varchar2(4000)
+);
+
+create table EB_DATA_ROLE (
+  EB_ROLE_CODE varchar2(40) primary key,
+  EB_TEXT varchar2(200)
+);
+
+create table EB_DISMENSIONALITY (
+  EB_ID varchar2(40) primary key,
+  EB_DESC varchar2(200),
+  EB_PARENT_CODE varchar2(40),
+  EB_LEVEL number(10),
+  EB_CREATE_DATETIME date,
+  EB_LASTMODIFY_DATETIME date,
+  EB_LASTMODIFYBY varchar2(40),
+  EB_CREATEBY varchar2(40),
+  EB_ISDELETE number(1) default 0,
+  EB_CHILDREN_LABEL varchar2(100),
+  EB_DELETEABLE number(1) default 1,
+  EB_ROOT_CODE varchar2(40)
+);
+
+create table EB_TASK (
+  EB_TASK_CODE number(10) primary key,
+  EB_USER_CODE varchar2(40),
+  EB_DESC varchar2(4000),
+  EB_TITLE varchar2(200),
+  EB_FROM date,
+  EB_TO date,
+  EB_ALL_DAY varchar2(10),
+  EB_COLOR number(10)
+);
+
+create table EB_NOTICES (
+  EB_NOTICES_CODE varchar2(40) primary key,
+  EB_TITLE varchar2(200),
+  EB_CONTENT varchar2(4000),
+  EB_PROMULGATOR varchar2(40),
+  EB_TOP number(10),
+  EB_ISDELETE number(1),
+  EB_CREATE_DATETIME date,
+  EB_LASTMODIFY_DATETIME date,
+  EB_LASTMODIFYBY varchar2(40),
+  EB_CREATEBY varchar2(40)
+);
+
+create table EB_NOTICES_DETAIL (
+  EB_NOTICES_CODE varchar2(40),
+  EB_RECIPIENT varchar2(40)
+);
+
+-- written by log4net's AdoNetAppender (log4net.config), read by SysLogReport
+create table EB_LOG (
+  EB_DATE date,
+  EB_LOGLEVEL varchar2(20),
+  EB_IPADDRESS varchar2(50),
+  EB_USERID varchar2(40),
+  EB_MESSAGE varchar2(4000)
+);
+
+-- Seed: two permits (one under data permission), a department root
+insert into EB_PERMITINFO (STR_PERMIT_CODE, STR_PARENTCODE, STR_MODULE_CODE, STR_DESC, EB_URL, EB_ICON, EB_ISDELETE, EB_ISDATAPERMIT, INT_NODELEVEL, EB_CREATE_DATETIME, EB_LASTMODIFY_DATETIME, EB_LASTMODIFYBY)
+  values ('P_SYS', '', 'SYS', '系统管理', '', '', '0', '0', 1, to_date('2024-06-01 08:00:00', 'yyyy-mm-dd hh24:mi:ss'), to_date('2024-06-01 08:00:00', 'yyyy-mm-dd hh24:mi:ss'), 'admin');
+insert into EB_PERMITINFO (STR_PERMIT_CODE, STR_PARENTCODE, STR_MODULE_CODE, STR_DESC, EB_URL, EB_ICON, EB_ISDELETE, EB_ISDATAPERMIT, INT_NODELEVEL, EB_CREATE_DATETIME, EB_LASTMODIFY_DATETIME, EB_LASTMODIFYBY)
+  values ('P_USER', 'P_SYS', 'SYS', '用户管理', 'SYS/User.aspx', '', '0', '1', 2, to_date('2024-06-01 08:00:00', 'yyyy-mm-dd hh24:mi:ss'), to_date('2024-06-01 08:00:00', 'yyyy-mm-dd hh24:mi:ss'), 'admin');
+insert into EB_DISMENSIONALITY (EB_ID, EB_DESC, EB_PARENT_CODE, EB_LEVEL, EB_CREATE_DATETIME, EB_LASTMODIFY_DATETIME, EB_LASTMODIFYBY, EB_CREATEBY, EB_ISDELETE, EB_CHILDREN_LABEL, EB_DELETEABLE, EB_ROOT_CODE)
+  values ('D00', '集团', null, 0, to_date('2024-06-01 08:00:00', 'yyyy-mm-dd hh24:mi:ss'), to_date('2024-06-01 08:00:00', 'yyyy-mm-dd hh24:mi:ss'), 'admin', 'admin', 0, '部门', 0, 'D00');
+
 -- Assessment
 create table EB_FLOOR (
   EB_FLOOR_ID varchar2(40) primary key,

@@ -25,7 +25,7 @@ namespace Accessment
                 DateTime date = Convert.ToDateTime(datestrs[i]);
                 // For example, 2014-11-03 gives the key 20141103 and a description of 2014-11-03
                 // followed by the inspection label.
-                EB_ACCESSMENT obj = new EB_ACCESSMENT() { EB_ACCESS_ID = date.ToString("yyyyMMdd"), EB_DESC = date.ToString("yyyy-MM-dd") + "巡检", EB_ACCESS_DATE = date };
+                EB_ACCESSMENT obj = new EB_ACCESSMENT() { EB_ACCESS_ID = date.ToString("yyyyMMdd"), EB_DESC = date.ToString("yyyy-MM-dd") + "巡检", EB_ACCESS_DATE = date, EB_CREATE_DATE = DateTime.Now };
                 l_Ac.Add(obj);
             }
             common.BaseAction<EB_ACCESSMENT>(l_Ac, OperationEnum.Create);

@@ -355,6 +355,14 @@ namespace Accessment
         }
 
         /// <summary>
+        /// 对应列的属性：集合类型的属性（如 EB_MANAGEMENT_ITEM.l_option）不是列
+        /// </summary>
+        private static PropertyInfo[] ColumnProperties<T>()
+        {
+            return typeof(T).GetProperties().Where(p => p.PropertyType == typeof(string) || !typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType)).ToArray();
+        }
+
+        /// <summary>
         /// Optimistic-concurrency update. All rows are read back first, and if any row is missing
         /// or its EB_LASTMODIFY_DATETIME differs, one exception lists every bad row and no
         /// statements are returned.
@@ -366,7 +374,7 @@ namespace Accessment
 
             if (!string.IsNullOrEmpty(TableName) && list != null && list.Count > 0)
             {
-                var dsInfo = typeof(T).GetProperties();
+                var dsInfo = ColumnProperties<T>();
                 using (var dl = new DataAccess(null, null, null))
                 {
                     var sqlParamsList = new List<dsParams>();
@@ -487,7 +495,7 @@ namespace Accessment
             var coll = new List<TransParams>();
             if (!string.IsNullOrEmpty(TableName) && list != null && list.Count > 0)
             {
-                var DataSource = typeof(T).GetProperties();
+                var DataSource = ColumnProperties<T>();
                 if (DataSource.Length > 0)
                 {
                     for (int i = 0; i < list.Count; i++)
@@ -553,10 +561,11 @@ namespace Accessment
             var coll = new List<TransParams>();
             if (!string.IsNullOrEmpty(TableName) && list != null && list.Count > 0)
             {
-                var DataSource = typeof(T).GetProperties();
+                var DataSource = ColumnProperties<T>();
                 for (int i = 0; i < list.Count; i++)
                 {
                     var sqlParamsList = new List<dsParams>();
+                    var whereParamsList = new List<dsParams>();
                     var dsValue = new StringBuilder();
                     var whereString = "";
                     foreach (var d in DataSource)
@@ -568,7 +577,7 @@ namespace Accessment
                                 whereString = " where " + d.Name + " = ?";
                             else
                                 whereString += " and " + d.Name + " = ?";
-                            sqlParamsList.Add(new dsParams("_" + d.Name, d.GetValue(list[i], null)));
+                            whereParamsList.Add(new dsParams("_" + d.Name, d.GetValue(list[i], null)));
                             if (d.Name.ToUpper() == "EB_LASTMODIFY_DATETIME")
                             {
                                 dsValue.Append(d.Name + " = ?,");
@@ -586,6 +595,7 @@ namespace Accessment
                     {
                         dsValue.Length -= 1;
                         dsValue.Append(whereString);
+                        sqlParamsList.AddRange(whereParamsList);
                         coll.Add(new TransParams("update " + TableName + " set " + dsValue, sqlParamsList, false, "数据已在其它操作员处编辑，请刷新数据后重试"));
                     }
 

@@ -92,10 +92,15 @@ namespace SYSBase.DAL
         }
 
         /// <summary>
-        /// 逻辑删除：EB_ISDELETE 置 1
+        /// 逻辑删除：EB_ISDELETE 置 1；有未删除的子节点时不删除，返回 false
         /// </summary>
         public static bool DeleteEBDismension(string code)
         {
+            EB_DISMENSIONALITY node = GetEBDismensionByCode(code);
+            if (node != null && node.HaveChild > 0)
+            {
+                return false;
+            }
             return Run("update EB_DISMENSIONALITY set EB_ISDELETE = 1, EB_LASTMODIFY_DATETIME = ? where EB_ID = ?",
                 new List<dsParams>() { new dsParams("EB_LASTMODIFY_DATETIME", DateTime.Now), new dsParams("EB_ID", code) });
         }

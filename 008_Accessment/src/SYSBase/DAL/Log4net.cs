@@ -86,8 +86,8 @@ namespace SYSBase.DAL
                 log = LogManager.GetLogger(typeof(Log4net));
             try
             {
-                LogicalThreadContext.Properties["IpAddress"] = IpAddress;
-                LogicalThreadContext.Properties["UserId"] = UserId;
+                ThreadContext.Properties["IpAddress"] = IpAddress;
+                ThreadContext.Properties["UserId"] = UserId;
 
                 switch (t)
                 {
@@ -162,11 +162,11 @@ namespace SYSBase.DAL
                 if (datefrom.HasValue)
                     sql.Append(" and eb_date >= " + _access.parse(datefrom.Value.ToShortDateString()));
                 if (dateto.HasValue)
-                    sql.Append(" and eb_date <= " + _access.parse(dateto.Value.ToLongDateString()));
+                    sql.Append(" and eb_date <= " + _access.parse(dateto.Value.ToShortDateString()));
                 if (!string.IsNullOrEmpty(level))
                     sql.Append(" and eb_loglevel = '" + level.Replace("'", "’") + "'");
                 if (!string.IsNullOrEmpty(usercode))
-                    sql.Append(" order by eb_userid");
+                    sql.Append(" and eb_userid = '" + usercode.Replace("'", "’") + "'");
 
                 try
                 {

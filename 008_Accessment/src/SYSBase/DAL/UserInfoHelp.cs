@@ -228,7 +228,7 @@ left join xf_bsmallid mal on userinfo.str_mall_code=mal.xf_mallid where userinfo
                       dataacces.parse(user.DatLastmodifyDatetime.ToString()),  Escape(user.StrText),Escape(user.EbBigDep),Escape(user.StrMallCode),Escape(user.StrUserCode));
                   sqllist.Add(sql);
                   sqllist.Add("delete from eb_userrole where str_user_code=" + dataacces.parse(user.StrUserCode));
-                  if (user.Roles.Count > 0)
+                  if (user.Roles != null && user.Roles.Count > 0)
                   {
                       sqllist.Add("insert into eb_userrole(str_role_code,str_user_code) values("+dataacces.parse(user.Roles[0].StrRoleCode)+","+dataacces.parse(user.StrUserCode)+")");
                   }
@@ -335,7 +335,7 @@ INSERT INTO EB_USERINFO
   dataacces.parse(user.StrEntryDate.ToString()), dataacces.parse(user.StrLeaveDate.ToString()), dataacces.parse(user.StrText),
    dataacces.parse(user.StrAddress2), "'0'" ,dataacces.parse(user.EbBigDep), dataacces.parse(user.EbCreateby));
                   sqllist.Add(sql);
-                  if (user.Roles.Count > 0)
+                  if (user.Roles != null && user.Roles.Count > 0)
                   {
                       string sql2 = "insert into eb_userrole(str_role_code,str_user_code) values("+dataacces.parse(user.Roles[0].StrRoleCode)+","+dataacces.parse(user.StrUserCode)+")";
                       sqllist.Add(sql2);
@@ -363,6 +363,7 @@ INSERT INTO EB_USERINFO
                   {
                       throw new Exception("你所删除的用户已不存在！");
                   }
+                  dataacces.RunQuery("delete from eb_userrole where str_user_code='" + Escape(user.StrUserCode) + "'", null, CommandType.Text);
                   dataacces.RunQuery("delete from eb_userinfo where str_user_code='" + Escape(user.StrUserCode) + "'", null, CommandType.Text);
               }
               catch (Exception ex)
