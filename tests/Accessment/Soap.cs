@@ -33,12 +33,18 @@ namespace Tests.Accessment
         // Returns the <opResponse> element; a SOAP fault throws SoapFaultException.
         public static XElement Call(string path, string contract, string op, string body = "")
         {
+            return Post(BaseUrl + path, Tempuri + contract + "/" + op, op, body);
+        }
+
+        // Posts operation op with SOAPAction action to url (the .asmx service takes Tempuri + op).
+        public static XElement Post(string url, string action, string op, string body)
+        {
             string envelope = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>"
                 + "<" + op + " xmlns=\"" + Tempuri + "\">" + body + "</" + op + ">"
                 + "</s:Body></s:Envelope>";
-            var request = new HttpRequestMessage(HttpMethod.Post, BaseUrl + path);
+            var request = new HttpRequestMessage(HttpMethod.Post, url);
             request.Content = new StringContent(envelope, Encoding.UTF8, "text/xml");
-            request.Headers.Add("SOAPAction", "\"" + Tempuri + contract + "/" + op + "\"");
+            request.Headers.Add("SOAPAction", "\"" + action + "\"");
             HttpResponseMessage response = client.SendAsync(request).Result;
             string text = response.Content.ReadAsStringAsync().Result;
             XElement first;

@@ -16,7 +16,7 @@ namespace testweb
         }
 
 
-        public void ProcessRequest(HttpContext context)
+        public override void ProcessRequest(HttpContext context)
         {
             string request = "";
             string method = "";

@@ -27,6 +27,7 @@ namespace testweb
             Response.ContentType = "text/xml;charset=utf-8";
             Response.Clear();
             Response.Write(tradestr);
+            Response.End();
         }
     }
 }

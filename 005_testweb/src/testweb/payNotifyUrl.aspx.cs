@@ -16,6 +16,7 @@ namespace testweb
             string backvalue=PaymentSvc_V2.precreate_notify();
 
             Response.Write(backvalue);
+            Response.End();
 
         }
     }

@@ -350,7 +350,7 @@ namespace SelriTo.common
             {
                 foreach (var item in extval)
                 {
-                    val.keys = val.keys + "," + item.Key;
+                    val.keys = val.keys + ",\"" + item.Key.ToUpper() + "\"";
 
                     val.values = val.values + ",'" + item.Value.Replace("'", "‘") + "'";
                 }
@@ -368,7 +368,7 @@ namespace SelriTo.common
                 string sql = "";
                 foreach (var item in extval)
                 {
-                    sql = sql + "," + item.Key + " = '" + item.Value.Replace("'", "‘") + "'";
+                    sql = sql + ",\"" + item.Key.ToUpper() + "\" = '" + item.Value.Replace("'", "‘") + "'";
                 }
                 return sql;
             }

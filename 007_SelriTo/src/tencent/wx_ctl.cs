@@ -849,6 +849,7 @@ namespace SelriTo.tencent
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             StreamReader sr = new StreamReader(response.GetResponseStream(), encoding);
             string resData = sr.ReadToEnd();
+            response.Close();
             return resData;
         }
 

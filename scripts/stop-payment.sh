@@ -1,0 +1,5 @@
+#!/bin/bash
+# Stops the payment web service and the WeChat Pay stand-in (the database stays: others use it; scripts/db.sh stop).
+ROOT="$(cd "$(dirname "$0")/.." && pwd)"
+"$ROOT/scripts/web.sh" stop testweb
+"$ROOT/scripts/web.sh" stop wxpay
