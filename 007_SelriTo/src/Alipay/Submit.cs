@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -12,9 +13,9 @@ namespace SelriTo.Alipay
     public class Submit
     {
         /// <summary>
-        /// 支付宝网关地址（树中无配置，取支付宝公开文档的地址）
+        /// 支付宝网关地址：设置 alipay_gateway，缺省为支付宝公开文档的地址
         /// </summary>
-        private static string GATEWAY_NEW = "https://mapi.alipay.com/gateway.do?_input_charset=" + Config.Input_charset;
+        private static string GATEWAY_NEW = (ConfigurationManager.AppSettings["alipay_gateway"] ?? "https://mapi.alipay.com/gateway.do") + "?_input_charset=" + Config.Input_charset;
 
         /// <summary>
         /// 去掉空值与签名参数，按key排序拼成"k=v&amp;..."，加上sign与sign_type
@@ -41,18 +42,24 @@ namespace SelriTo.Alipay
         /// </summary>
         public static string BuildRequest(SortedDictionary<string, string> sParaTemp, ExtValue payinfo)
         {
-            return Post(BuildRequestPara(sParaTemp, payinfo["key"]));
+            string posted;
+            return BuildRequest(sParaTemp, payinfo["key"], out posted);
         }
 
-        private static string Post(Dictionary<string, string> sPara)
+        /// <summary>
+        /// 以key签名并提交；posted为提交的表单文本
+        /// </summary>
+        internal static string BuildRequest(SortedDictionary<string, string> sParaTemp, string key, out string posted)
         {
+            Dictionary<string, string> sPara = BuildRequestPara(sParaTemp, key);
             Encoding code = Encoding.GetEncoding(Config.Input_charset);
             StringBuilder sbPara = new StringBuilder();
             foreach (KeyValuePair<string, string> temp in sPara)
             {
                 sbPara.Append(sbPara.Length == 0 ? "" : "&").Append(temp.Key).Append("=").Append(HttpUtility.UrlEncode(temp.Value, code));
             }
-            byte[] bytesRequestData = code.GetBytes(sbPara.ToString());
+            posted = sbPara.ToString();
+            byte[] bytesRequestData = code.GetBytes(posted);
 
             HttpWebRequest myReq = (HttpWebRequest)HttpWebRequest.Create(GATEWAY_NEW);
             myReq.Method = "POST";
