@@ -289,12 +289,13 @@ namespace SelriTo.common
                     // id when one is given, are removed in the same batch that inserts the new
                     // ones, so a reloaded statement replaces the earlier one instead of
                     // duplicating it.
-                    sql.Add("delete from XF_STATEMENT where XF_TXDATE = " + ds.parsedate(objhelper.Req_ConvertDate(Request.RequestParam.Date)) + " and XF_CARDTYPE = " + ds.parsetext(Request.Header.Type) + " and EB_APPID = " + ds.parsetext(EB_APPID) + (EB_MCHID == "" ? "" : " and EB_MCHID = " + ds.parsetext(EB_MCHID)));
+                    sql.Add("delete XF_STATEMENT where XF_TXDATE = " + ds.parsedate(objhelper.Req_ConvertDate(Request.RequestParam.Date)) + " and XF_CARDTYPE = " + ds.parsetext(Request.Header.Type) + " and EB_APPID = " + ds.parsetext(EB_APPID) + (EB_MCHID == "" ? "" : " and EB_MCHID = " + ds.parsetext(EB_MCHID)));
 
                     using (Stream aa = GetRes())
                     {
-                        // The downloaded text is read as GBK, the code page the statement files use.
-                        using (StreamReader sr = new StreamReader(aa, Encoding.GetEncoding("GBK")))
+                        // Encoding.Default is the system ANSI code page, so the downloaded text
+                        // must use that encoding.
+                        using (StreamReader sr = new StreamReader(aa, Encoding.Default))
                         {
                             string line = "";
                             int i = 1;

@@ -600,8 +600,9 @@ namespace SelriTo.tencent
             #region 查询订单处理
 
 
-            // The bill text is turned back into GBK bytes, the code page the proxy reads.
-            var array = Encoding.GetEncoding("GBK").GetBytes(RemoteInfo);
+            // The bill text is turned back into bytes with the machine's default code page, and
+            // the proxy parses that stream.
+            var array = Encoding.Default.GetBytes(RemoteInfo);
 
             // A body starting with '<' is an XML error reply; anything else is the CSV bill. The
             // error-message lambda parses the XML only in that case.

@@ -165,12 +165,16 @@ namespace SYSBase.DAL
                     sql.Append(" and eb_date <= " + _access.parse(dateto.Value.ToShortDateString()));
                 if (!string.IsNullOrEmpty(level))
                     sql.Append(" and eb_loglevel = '" + level.Replace("'", "’") + "'");
+                var l_dp = new System.Collections.Generic.List<dsParams>();
                 if (!string.IsNullOrEmpty(usercode))
-                    sql.Append(" and eb_userid = '" + usercode.Replace("'", "’") + "'");
+                {
+                    sql.Append(" and eb_userid = ?");
+                    l_dp.Add(new dsParams("eb_userid", usercode));
+                }
 
                 try
                 {
-                    return _access.GetDataset(sql.ToString(), null, CommandType.Text);
+                    return _access.GetDataset(sql.ToString(), l_dp, CommandType.Text);
                 }
                 catch (Exception e)
                 {
