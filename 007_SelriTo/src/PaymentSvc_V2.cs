@@ -138,8 +138,7 @@ namespace SelriTo
             {
                 h.ErrorMSG = ex.Message;
             }
-            h.CRC = Request.Header == null ? "" : Request.Header.CRC;
-            h.ResDateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+            stamp(h, Request.Header);
             return res;
         }
 
@@ -161,8 +160,7 @@ namespace SelriTo
             {
                 res.Header.ErrorMSG = ex.Message;
             }
-            res.Header.CRC = header == null ? "" : header.CRC;
-            res.Header.ResDateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+            stamp(res.Header, header);
             return res;
         }
 
@@ -286,9 +284,17 @@ namespace SelriTo
             {
                 h.ErrorMSG = ex.Message;
             }
+            stamp(h, Header);
+            return h;
+        }
+
+        /// <summary>
+        /// 应答头带回请求的 CRC 与应答时间
+        /// </summary>
+        static void stamp(ResponseHeader h, RequestHeader Header)
+        {
             h.CRC = Header == null ? "" : Header.CRC;
             h.ResDateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
-            return h;
         }
 
         /// <summary>
