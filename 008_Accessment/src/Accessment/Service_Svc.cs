@@ -30,13 +30,8 @@ public class Service_Svc : IService_Svc
     /// </summary>
     public bool PickupSave(EB_CONDITION obj, List<EB_CONDITION_DETAIL> details)
     {
-        List<TransParams> l_tp = PickupDeleteParams(obj.EB_ID);
-        l_tp.AddRange(Accessment.Public.OperationSQLParams<EB_CONDITION>(obj, Accessment.OperationEnum.Create));
-        foreach (EB_CONDITION_DETAIL d in details)
-        {
-            d.EB_CONDITION_ID = obj.EB_ID;
-        }
-        l_tp.AddRange(Accessment.Public.OperationSQLParams<EB_CONDITION_DETAIL>(details, Accessment.OperationEnum.Create));
+        List<TransParams> l_tp = DataPermit.ConditionDeleteParams(obj.EB_ID);
+        l_tp.AddRange(DataPermit.ConditionInsertParams(obj, details));
         using (DataAccess da = new DataAccess())
         {
             return da.TransRunQuery(l_tp);
@@ -47,17 +42,8 @@ public class Service_Svc : IService_Svc
     {
         using (DataAccess da = new DataAccess())
         {
-            return da.TransRunQuery(PickupDeleteParams(id));
+            return da.TransRunQuery(DataPermit.ConditionDeleteParams(id));
         }
-    }
-
-    private static List<TransParams> PickupDeleteParams(string id)
-    {
-        return new List<TransParams>()
-        {
-            new TransParams("delete from EB_CONDITION_DETAIL where EB_CONDITION_ID = ?", new List<dsParams>() { new dsParams("EB_CONDITION_ID", id) }),
-            new TransParams("delete from EB_CONDITION where EB_ID = ?", new List<dsParams>() { new dsParams("EB_ID", id) })
-        };
     }
 
     public bool MallEdit(List<XF_BSMALLID> obj, OperationEnum OperationType)

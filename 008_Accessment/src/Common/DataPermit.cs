@@ -244,30 +244,40 @@ namespace Common
                 string old = DA.GetStringValue("select EB_CONTRALID from EB_DATAPERMIT_RULE where EB_RULE_CODE = ? and EB_PERMIT_CODE = ?", new List<dsParams>() { new dsParams("EB_RULE_CODE", rolecode), new dsParams("EB_PERMIT_CODE", permitcode) });
                 if (old != "")
                 {
-                    l_tp.Add(new TransParams("delete from EB_CONDITION_DETAIL where EB_CONDITION_ID = ?", new List<dsParams>() { new dsParams("EB_CONDITION_ID", old) }));
-                    l_tp.Add(new TransParams("delete from EB_CONDITION where EB_ID = ?", new List<dsParams>() { new dsParams("EB_ID", old) }));
+                    l_tp.AddRange(ConditionDeleteParams(old));
                 }
                 l_tp.Add(new TransParams("delete from EB_DATAPERMIT_RULE where EB_RULE_CODE = ? and EB_PERMIT_CODE = ?", new List<dsParams>() { new dsParams("EB_RULE_CODE", rolecode), new dsParams("EB_PERMIT_CODE", permitcode) }));
-                l_tp.Add(new TransParams("insert into EB_CONDITION (EB_ID, EB_MODULE, EB_JSON, EB_ISDEFAULT, EB_ISDATARULE, EB_LASTMODIFYBY) values (?, ?, ?, ?, ?, ?)", new List<dsParams>()
-                {
-                    new dsParams("EB_ID", obj.EB_ID), new dsParams("EB_MODULE", obj.EB_MODULE), new dsParams("EB_JSON", obj.EB_JSON),
-                    new dsParams("EB_ISDEFAULT", obj.EB_ISDEFAULT), new dsParams("EB_ISDATARULE", obj.EB_ISDATARULE), new dsParams("EB_LASTMODIFYBY", obj.EB_LASTMODIFYBY)
-                }));
-                foreach (var d in details ?? new List<global::Model.EB_CONDITION_DETAIL>())
-                {
-                    l_tp.Add(new TransParams("insert into EB_CONDITION_DETAIL (EB_ID, EB_NAME, EB_PARENT_ID, EB_TYPE, EB_FIELD, EB_VALUE, EB_TREM, EB_LOGIC, EB_ATTTYPE, EB_CONDITION_ID) values (?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", new List<dsParams>()
-                    {
-                        new dsParams("EB_ID", d.EB_ID), new dsParams("EB_NAME", d.EB_NAME), new dsParams("EB_PARENT_ID", d.EB_PARENT_ID), new dsParams("EB_TYPE", d.EB_TYPE),
-                        new dsParams("EB_FIELD", d.EB_FIELD), new dsParams("EB_VALUE", d.EB_VALUE), new dsParams("EB_TREM", d.EB_TREM), new dsParams("EB_LOGIC", d.EB_LOGIC),
-                        new dsParams("EB_ATTTYPE", d.EB_ATTTYPE), new dsParams("EB_CONDITION_ID", obj.EB_ID)
-                    }));
-                }
+                l_tp.AddRange(ConditionInsertParams(obj, details ?? new List<global::Model.EB_CONDITION_DETAIL>()));
                 l_tp.Add(new TransParams("insert into EB_DATAPERMIT_RULE (EB_RULE_CODE, EB_PERMIT_CODE, EB_CONTRALID, EB_RULE_TEXT) values (?, ?, ?, ?)", new List<dsParams>()
                 {
                     new dsParams("EB_RULE_CODE", rolecode), new dsParams("EB_PERMIT_CODE", permitcode), new dsParams("EB_CONTRALID", obj.EB_ID), new dsParams("EB_RULE_TEXT", obj.EB_JSON)
                 }));
                 return DA.TransRunQuery(l_tp);
             }
+        }
+        /// <summary>
+        /// 删除一个条件及其明细的语句
+        /// </summary>
+        public static List<TransParams> ConditionDeleteParams(string id)
+        {
+            return new List<TransParams>()
+            {
+                new TransParams("delete from EB_CONDITION_DETAIL where EB_CONDITION_ID = ?", new List<dsParams>() { new dsParams("EB_CONDITION_ID", id) }),
+                new TransParams("delete from EB_CONDITION where EB_ID = ?", new List<dsParams>() { new dsParams("EB_ID", id) })
+            };
+        }
+        /// <summary>
+        /// 写入条件及其明细（明细指向该条件）的语句
+        /// </summary>
+        public static List<TransParams> ConditionInsertParams(global::Model.EB_CONDITION obj, List<global::Model.EB_CONDITION_DETAIL> details)
+        {
+            List<TransParams> l_tp = Accessment.Public.OperationSQLParams<global::Model.EB_CONDITION>(obj, Accessment.OperationEnum.Create);
+            foreach (var d in details)
+            {
+                d.EB_CONDITION_ID = obj.EB_ID;
+            }
+            l_tp.AddRange(Accessment.Public.OperationSQLParams<global::Model.EB_CONDITION_DETAIL>(details, Accessment.OperationEnum.Create));
+            return l_tp;
         }
 
     }
