@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts the payment web service (005_testweb) with what it needs: the database (scripts/db.sh, which loads
-# 005_testweb/schema.sql into selrito), the WeChat Pay stand-in (stubs/WxPay) on 127.0.0.1:8109, and the
-# service on 127.0.0.1:8105. Builds both web roots and makes the WX merchant's client certificate
+# 005_testweb/schema.sql into selrito), the WeChat Pay stand-in (stubs/WxPay) on 127.0.0.1:8109, the other
+# channels' stand-in (stubs/Channels) on 127.0.0.1:8110, and the service on 127.0.0.1:8105. Builds both web roots and makes the WX merchant's client certificate
 # (005_testweb/src/testweb/cert/apiclient_cert.p12, password = mch_id; never committed) when missing.
 set -e
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
@@ -16,7 +16,9 @@ if [ ! -f "$CERT/apiclient_cert.p12" ]; then
     -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1 -out "$CERT/apiclient_cert.p12"
 fi
 dotnet build stubs/WxPay/WxPay.csproj -nologo -v q
+dotnet build stubs/Channels/Channels.csproj -nologo -v q
 dotnet build 005_testweb/testweb.csproj -nologo -v q
 scripts/web.sh start wxpay stubs/WxPay 8109
+scripts/web.sh start channels stubs/Channels 8110
 scripts/web.sh start testweb 005_testweb/src/testweb 8105
 echo "http://127.0.0.1:8105/SelriToV2.asmx"

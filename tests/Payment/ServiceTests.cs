@@ -10,6 +10,7 @@ using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Tests.Accessment;
 using Xunit;
+using static Tests.Payment.Till;
 
 namespace Tests.Payment
 {
@@ -19,35 +20,6 @@ namespace Tests.Payment
     {
         const string PartnerKey = "wxstubkey0123456789abcdefABCDEF0";
         static readonly string WxPay = Environment.GetEnvironmentVariable("WXPAY_URL") ?? "http://127.0.0.1:8109/";
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        static string Header(string type = "WX", string crc = null)
-        {
-            return "<MallID>01</MallID><StoreCode>10301</StoreCode><BSStoreCode>10301</BSStoreCode><TillID>01</TillID><CashierNO>TT</CashierNO>"
-                + "<CRC>" + (crc ?? Unique("C")) + "</CRC><Type>" + type + "</Type><AccountMode>0</AccountMode><SellerID>10301</SellerID>"
-                + "<TXDate>" + DateTime.Now.ToString("yyyyMMddHHmmss") + "</TXDate>";
-        }
-
-        static XElement Call(string op, string header, string param)
-        {
-            return Soap.Result(Soap.Post(Web.Payment + "SelriToV2.asmx", Soap.Tempuri + op, op,
-                "<Request><Header>" + header + "</Header><RequestParam>" + param + "</RequestParam></Request>"));
-        }
-
-        static string Code(XElement result)
-        {
-            return (string)Soap.Find(result, "ErrorCode");
-        }
-
-        static XElement Ok(XElement result)
-        {
-            Assert.True(Code(result) == "0", result.ToString());
-            return result;
-        }
 
         static string PreCreate(string fee = "1")
         {
