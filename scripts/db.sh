@@ -1,5 +1,5 @@
 #!/bin/bash
-# Starts or stops the project's private MariaDB (sql_mode=ORACLE) on 127.0.0.1:$DB_PORT,
+# Starts or stops the project's private MariaDB (sql_mode=ORACLE,NO_BACKSLASH_ESCAPES: a backslash is plain text, as on Oracle) on 127.0.0.1:$DB_PORT,
 # with its data under .run/mariadb, and loads every schema: scripts/oracle_compat.sql into
 # each database, then each application's own schema.sql.
 set -e
@@ -14,7 +14,7 @@ start)
   rm -rf "$DATA"
   mariadb-install-db --no-defaults --user=root --datadir="$DATA" --lower-case-table-names=1 --auth-root-authentication-method=normal >"$RUN/mariadb-install.log" 2>&1
   mariadbd --no-defaults --user=root --datadir="$DATA" --socket="$SOCK" --bind-address=127.0.0.1 \
-    --port="$DB_PORT" --lower-case-table-names=1 --pid-file="$RUN/mariadb.pid" --sql-mode=ORACLE --character-set-server=utf8mb4 \
+    --port="$DB_PORT" --lower-case-table-names=1 --pid-file="$RUN/mariadb.pid" --sql-mode=ORACLE,NO_BACKSLASH_ESCAPES --character-set-server=utf8mb4 \
     --log-error="$RUN/mariadb.err" &
   for i in $(seq 60); do sql -e "select 1" >/dev/null 2>&1 && break; sleep 0.5; done
   sql -e "create user if not exists app@'127.0.0.1' identified by 'app'; grant all on *.* to app@'127.0.0.1';"

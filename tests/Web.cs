@@ -19,13 +19,12 @@ namespace Tests
             }
         }
 
-        public static string PostText(string url, string body, string contentType, string soapAction = null)
+        public static string PostText(string url, string body, string contentType)
         {
             using (var client = new WebClient())
             {
                 client.Encoding = Encoding.UTF8;
                 client.Headers[HttpRequestHeader.ContentType] = contentType;
-                if (soapAction != null) client.Headers["SOAPAction"] = soapAction;
                 return client.UploadString(url, body);
             }
         }

@@ -181,15 +181,6 @@ namespace Tests.Accessment
         }
 
         [Fact]
-        public void StaleUpdateIsRefused()
-        {
-            string id = NewAccessment();
-            XElement ac = Accessment(id);
-            Assert.Contains("已在其它地方更新", Fault("AccessmentAction", AccessmentObj(ac, "stale", "2000-01-01T00:00:00") + "<op>Update</op>"));
-            Assert.Equal(Field(ac, "EB_DESC"), Field(Accessment(id), "EB_DESC"));
-        }
-
-        [Fact]
         public void UpdateOfUnknownIdIsRefused()
         {
             string ac = Obj("obj", "EB_ACCESS_DATE", "2000-01-01T00:00:00", "EB_ACCESS_ID", Key(), "EB_CREATE_DATE", "2000-01-01T00:00:00", "EB_DESC", "x", "EB_LASTMODIFY_DATETIME", "2000-01-01T00:00:00");

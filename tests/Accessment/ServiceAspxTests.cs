@@ -39,18 +39,13 @@ namespace Tests.Accessment
             Assert.Equal("用户名或密码不正确", Error("Login", "{\"usercode\":\"admin\",\"pwd\":\"wrong\"}"));
         }
 
+        // The seed's floors and stores are asserted in MainServiceTests; here the page answers them as its client reads them.
         [Fact]
-        public void GetFloorListsFloorsWithTheirStores()
+        public void GetFloorCarriesTheStoresThatGetStoreAnswers()
         {
-            JToken floors = Call("GetFloor", "x");
-            Assert.Equal(new[] { "F1", "F2" }, Ids(floors, "EB_FLOOR_ID"));
-            Assert.Equal(new[] { "S101", "S102" }, Ids(floors.First(f => (string)f["EB_FLOOR_ID"] == "F1")["l_store"], "EB_STORE_ID"));
-        }
-
-        [Fact]
-        public void GetStore()
-        {
-            Assert.Equal(new[] { "S201" }, Ids(Call("GetStore", "F2"), "EB_STORE_ID"));
+            JToken f2 = Call("GetFloor", "x").Single(f => (string)f["EB_FLOOR_ID"] == "F2");
+            Assert.NotEmpty(f2["l_store"]);
+            Assert.Equal(Ids(f2["l_store"], "EB_STORE_ID"), Ids(Call("GetStore", "F2"), "EB_STORE_ID"));
         }
 
         [Fact]

@@ -15,25 +15,12 @@ namespace Tests.Accessment
         public static readonly XNamespace Env = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 
-        public static string BaseUrl
-        {
-            get
-            {
-                string url = Environment.GetEnvironmentVariable("ACCESSMENT_URL");
-                if (string.IsNullOrEmpty(url))
-                {
-                    url = "http://127.0.0.1:8108/";
-                }
-                return url.EndsWith("/") ? url : url + "/";
-            }
-        }
-
         // Calls operation op of contract (e.g. "ISYS") served at path (e.g. "SYSBase/SYS.svc").
         // body is the XML of the operation's parameters (elements in the tempuri namespace by default).
         // Returns the <opResponse> element; a SOAP fault throws SoapFaultException.
         public static XElement Call(string path, string contract, string op, string body = "")
         {
-            return Post(BaseUrl + path, Tempuri + contract + "/" + op, op, body);
+            return Post(Web.Accessment + path, Tempuri + contract + "/" + op, op, body);
         }
 
         // Posts operation op with SOAPAction action to url (the .asmx service takes Tempuri + op).

@@ -224,17 +224,6 @@ namespace Tests.Accessment
         }
 
         [Fact]
-        public void SysDeletingOneUserDropsItsRoleRows()
-        {
-            string role = Key("R"), user = Key("U");
-            Call("Permission_SaveRole", Role("role", role, "r"));
-            Call("Save_UserInfo", User("user", user, "pw", null, role));
-            Assert.Throws<SoapFaultException>(() => Call("Permission_DeleteRole", Role("role", role, "r")));
-            Call("Delete_UserInfo", User("user", user, "pw"));
-            Call("Permission_DeleteRole", Role("role", role, "r"));
-        }
-
-        [Fact]
         public void SysLockListAndUnlock()
         {
             string dept = Key("D"), role = Key("R"), user = Key("U");

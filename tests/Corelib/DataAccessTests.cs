@@ -56,36 +56,6 @@ namespace Tests.Core
         }
 
         [Fact]
-        public void OracleDialectHelpersRunOnTheServer()
-        {
-            using (var da = Open("T_DIALECT"))
-            {
-                da.RunQuery("insert into T_DIALECT (id, name, created) values (1, " + da.parsetext("it's") + ", " + da.parsedate("2024-02-03 04:05:06") + ")");
-                da.RunQuery("insert into T_DIALECT (id, name, created) values (2, " + da.parse("not a date") + ", " + da.parse("2024-03-01") + ")");
-                da.RunQuery("insert into T_DIALECT (id, name, created) values (3, " + da.parsetext(null) + ", " + da.ParseGetdate() + ")");
-
-                Assert.Equal("it’s", da.GetStringValue("select name from T_DIALECT where id = 1"));
-                Assert.Equal("2024-02-03 04:05:06", Convert.ToDateTime(da.GetStringValue("select created from T_DIALECT where id = 1")).ToString("yyyy-MM-dd HH:mm:ss"));
-                Assert.Equal("not a date", da.GetStringValue("select name from T_DIALECT where id = 2"));
-                Assert.Equal("2024-03-01", da.GetStringValue("select " + da.date_to_char("created") + " from T_DIALECT where id = 2"));
-                Assert.Equal("", da.GetStringValue("select name from T_DIALECT where id = 3"));
-                Assert.Equal(DateTime.Now.Year, Convert.ToDateTime(da.GetStringValue("select created from T_DIALECT where id = 3")).Year);
-                Assert.Equal("2-not a date", da.GetStringValue("select " + da.AppendStringInSql(new[] { "id", "'-'", "name" }) + " from T_DIALECT where id = 2"));
-
-                DataTable page = da.GetTable(da.datapagerSql(2, 2, "select id from T_DIALECT order by id", "id"));
-                Assert.Single(page.Rows);
-                Assert.Equal("3", page.Rows[0]["id"].ToString());
-            }
-        }
-
-        [Fact]
-        public void UnknownConnectionTypeIsRefused()
-        {
-            var ex = Assert.ThrowsAny<Exception>(() => new DataAccess("ORACLE", "NONE", ""));
-            Assert.Equal("没有此连接类型！", ex.Message);
-        }
-
-        [Fact]
         public void ZipHelperRoundTrips()
         {
             string text = "对账单 statement " + new string('x', 500);

@@ -62,7 +62,9 @@ namespace Tests.Payment
         [Fact]
         public void PreCreateGivesAQrCodeAndTheBuyersPaymentIsNotified()
         {
-            string outid = PreCreate();
+            XElement created = Ok(Call("PreCreate", Header(), "<TotalFee>1</TotalFee><Subject>test</Subject>"));
+            Assert.StartsWith("weixin://wxpay/bizpayurl?pr=", Field(created, "QRCode"));
+            string outid = Field(created, "OutID");
             Assert.Equal("NOTPAY", Status(outid));
             Assert.Contains("SUCCESS", BuyerPays(outid));
             Assert.Equal("30", Status(outid));
@@ -109,7 +111,8 @@ namespace Tests.Payment
         {
             using (var client = new WebClient())
             {
-                Assert.Contains(DateTime.Now.Year.ToString(), client.UploadString(Web.Payment + "SelriToV2.asmx/testconnect", ""));
+                DateTime answered = DateTime.Parse(XElement.Parse(client.UploadString(Web.Payment + "SelriToV2.asmx/testconnect", "")).Value, System.Globalization.CultureInfo.InvariantCulture);
+                Assert.InRange(answered, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
             }
             XElement first = Soap.Post(Web.Payment + "SelriToV2.asmx", Soap.Tempuri + "GetOutID", "GetOutID", "<header>" + Header() + "</header>");
             XElement second = Soap.Post(Web.Payment + "SelriToV2.asmx", Soap.Tempuri + "GetOutID", "GetOutID", "<header>" + Header() + "</header>");
@@ -161,11 +164,22 @@ namespace Tests.Payment
         }
 
         [Fact]
-        public void WebForm2Runs()
+        public void AccountModeOneReadsTheSellersRowBySellerId()
         {
-            using (var client = new WebClient())
+            string header = Header().Replace("<AccountMode>0</AccountMode><SellerID>10301</SellerID>", "<AccountMode>1</AccountMode><SellerID>WXSTUB</SellerID>");
+            string outid = Field(Ok(Call("PreCreate", header, "<TotalFee>1</TotalFee><Subject>test</Subject>")), "OutID");
+            BuyerPays(outid);
+            Assert.Equal("30", Status(outid));
+        }
+
+        [Fact]
+        public void ACrcWithABackslashIsStoredAsSent()
+        {
+            string crc = Unique("B") + "\\";
+            string outid = Field(Ok(Call("PreCreate", Header(crc: crc), "<TotalFee>1</TotalFee><Subject>test</Subject>")), "OutID");
+            using (var ds = Db.Corelib("selrito"))
             {
-                client.DownloadString(Web.Payment + "WebForm2.aspx");
+                Assert.Equal(crc, ds.GetStringValue("select CRC from EB_ORDER_WX where TXTYPE = 'SA' and OUT_TRADE_NO = ?", new List<Corelib.dsParams> { new Corelib.dsParams("", outid) }));
             }
         }
 

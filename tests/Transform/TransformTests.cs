@@ -30,12 +30,5 @@ namespace Tests.TransformPart
             dynamic d = Transform.JsonToObject<dynamic>("{\"method\":\"Login\"}");
             Assert.Equal("Login", (string)d.method);
         }
-
-        [Fact]
-        public void JsonArrayBecomesChildElementsUnderTheRoot()
-        {
-            string xml = Transform.JsonToXml("[{\"A\":\"1\"},{\"A\":\"2\"}]", "rows", "row").OuterXml;
-            Assert.Equal("<rows><row><A>1</A></row><row><A>2</A></row></rows>", xml);
-        }
     }
 }

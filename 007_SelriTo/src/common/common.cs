@@ -27,12 +27,12 @@ namespace SelriTo.common
         /// <summary>
         /// 轮询次数
         /// </summary>
-        public static int loop_times = 6;
+        public const int loop_times = 6;
 
         /// <summary>
         /// 轮询间隔（毫秒）
         /// </summary>
-        public static int loop_interval = 5000;
+        public const int loop_interval = 5000;
 
         /// <summary>
         /// 获取商户支付信息：帐号模式 0 取 appSettings，1 取该支付方式的商户表
@@ -53,7 +53,7 @@ namespace SelriTo.common
             else if (Header.AccountMode == "1")
             {
                 Mapping map = new Mapping(Header.Type);
-                DataTable dt = ds.GetTable("select * from " + map.SellerTable() + " where storecode = ?", new List<dsParams> { new dsParams("", Header.SellerID ?? "") }, null, CommandType.Text);
+                DataTable dt = ds.GetTable("select * from " + map.SellerTable() + " where EB_SELLER_ID = ?", new List<dsParams> { new dsParams("", Header.SellerID ?? "") }, null, CommandType.Text);
                 if (dt.Rows.Count == 0)
                 {
                     throw new Exception("租户所选对应支付方式帐号不存在！");

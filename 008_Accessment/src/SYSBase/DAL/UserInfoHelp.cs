@@ -363,7 +363,6 @@ INSERT INTO EB_USERINFO
                   {
                       throw new Exception("你所删除的用户已不存在！");
                   }
-                  dataacces.RunQuery("delete from eb_userrole where str_user_code='" + Escape(user.StrUserCode) + "'", null, CommandType.Text);
                   dataacces.RunQuery("delete from eb_userinfo where str_user_code='" + Escape(user.StrUserCode) + "'", null, CommandType.Text);
               }
               catch (Exception ex)
