@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Threading;
 using System.Xml.Linq;
 using Tests.Accessment;
 using Xunit;
@@ -46,6 +47,19 @@ namespace Tests.Payment
         {
             Assert.True(Code(result) == "0", result.ToString());
             return result;
+        }
+
+        // The order query while a sale waits for the buyer: asked again (for up to 10 s) until its Alert is the waiting state,
+        // as the sale may not have reached the channel yet.
+        public static XElement QueryWhileWaiting(string type, string outid, string alert)
+        {
+            XElement answer = null;
+            for (int i = 0; i < 20 && (answer == null || Field(answer, "Alert") != alert); i++)
+            {
+                Thread.Sleep(500);
+                answer = Call("OrderQuery", Header(type), "<OutID>" + outid + "</OutID>");
+            }
+            return answer;
         }
 
         // The buyer pays the order of that number at the channels' stand-in (stubs/Channels).

@@ -373,9 +373,8 @@ namespace SelriTo.Alipay
         public static string GetPayChannel(XmlNode node)
         {
             List<PayChannel> channellist = new List<PayChannel>();
-            // A reply without fund_bill_list gives an empty list; each child needs fund_channel
-            // and amount nodes.
-            if (node != null)
+            // node must not be null: a reply without fund_bill_list throws NullReferenceException
+            // here, and each child needs fund_channel and amount nodes.
             foreach (XmlNode xn in node.ChildNodes)
             {
                 string channel = "";

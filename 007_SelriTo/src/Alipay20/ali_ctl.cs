@@ -31,7 +31,7 @@ namespace SelriTo.Alipay20
         /// 沙箱测试https://openapi.alipaydev.com/gateway.do 
         /// 正式环境https://openapi.alipay.com/gateway.do 
         /// </summary>
-        public static string serverUrl = "https://openapi.alipay.com/gateway.do";
+        public static string serverUrl = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["alipay20_gateway"]) ? "https://openapi.alipay.com/gateway.do" : ConfigurationSettings.AppSettings["alipay20_gateway"];
 
         /// <summary>
         /// 支付宝的公钥，已在平台设置

@@ -176,7 +176,7 @@ namespace SelriTo.AlipayOverSea
                                 BuyerID = node.SelectSingleNode("alipay_buyer_login_id").InnerText,
                                 RefundOutID = "",
                                 RefundTradeNO = "",
-                                ExtResult = node.SelectSingleNode("payment_inst") == null ? "" : node.SelectSingleNode("payment_inst").InnerText
+                                ExtResult = root.SelectSingleNode("payment_inst") == null ? "" : root.SelectSingleNode("payment_inst").InnerText
                             };
                             ExtValue ev = new ExtValue();
                             ev.Add("FEE_TYPE", node.SelectSingleNode("currency").InnerText);
@@ -391,7 +391,7 @@ namespace SelriTo.AlipayOverSea
             }
             catch (Exception ex)
             {
-                ResHeader.ErrorCode = (ResHeader.ErrorCode == "100") ? "403" : ResHeader.ErrorCode;
+                ResHeader.ErrorCode = "403";
                 throw new Exception("接口执行时异常:" + ex.Message);
             }
 

@@ -413,6 +413,7 @@ namespace SelriTo.ZalveFen
             //从返回请求里读取数据
             StreamReader objStreamReader = new StreamReader(webResp.GetResponseStream(), encoding);
             string sResult = objStreamReader.ReadToEnd();
+            objStreamReader.Close();
             // The log holds the full form, including the signature, together with the raw reply.
             SendLog("请求地址：" + url + "\r\n 请求参数：" + postdata + "\r\n 返回：" + sResult);
             return sResult;

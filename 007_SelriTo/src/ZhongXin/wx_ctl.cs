@@ -20,7 +20,7 @@ namespace SelriTo.ZhongXin
     /// </summary>
     class wx_ctl:Ictl
     {
-        public const string ServerUrl = "https://pay.swiftpass.cn/pay/gateway";
+        public static string ServerUrl = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["ZX_Url"]) ? "https://pay.swiftpass.cn/pay/gateway" : System.Configuration.ConfigurationSettings.AppSettings["ZX_Url"];
 
         public precreate_result precreate(DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
@@ -127,7 +127,6 @@ namespace SelriTo.ZhongXin
                 // The new RequestHeader is replaced straight away by the original header, so
                 // reverse signs and queries with the caller's till data.
                 r.Header = Request.Header;
-                r.RequestParam = new orderquery_param();
                 r.RequestParam.OutID=seq;
                 r.RequestParam.TotalFee = Request.RequestParam.TotalFee;
                 reverse(ds, r, ref ResHeader);
@@ -514,6 +513,7 @@ namespace SelriTo.ZhongXin
             HttpWebResponse response = (HttpWebResponse)Request.GetResponse();
             StreamReader streamResponse = new StreamReader(response.GetResponseStream(), encoding);
             string retString = streamResponse.ReadToEnd();
+            response.Close();
             return retString;
         }
 

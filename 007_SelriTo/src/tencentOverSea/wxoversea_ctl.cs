@@ -20,6 +20,8 @@ namespace SelriTo.tencentOverSea
     class wxoversea_ctl : common.Ictl
     {
         static RemoteCertificateValidationCallback SSLcacert;
+        static string mch_host = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["wxoversea_mch_host"]) ? "https://api.mch.weixin.qq.com/" : ConfigurationSettings.AppSettings["wxoversea_mch_host"];
+        static string payapi_host = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["wxoversea_payapi_host"]) ? "https://payapi.wechat.com/" : ConfigurationSettings.AppSettings["wxoversea_payapi_host"];
 
         public precreate_result precreate(Corelib.DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
@@ -57,7 +59,7 @@ namespace SelriTo.tencentOverSea
             #region 请求上游
             // unifiedorder is posted to the api.mch.weixin.qq.com host. The other calls in this
             // class use payapi.wechat.com.
-            string result = webpost(postdata, "https://api.mch.weixin.qq.com/pay/unifiedorder");
+            string result = webpost(postdata, mch_host + "pay/unifiedorder");
             #endregion
 
             #region 解析返回参数
@@ -122,7 +124,7 @@ namespace SelriTo.tencentOverSea
             string postdata = RequestBuilder(kv, dic["partnerkey"]);
             #endregion
             #region 请求上游
-            string result = webpost(postdata, "https://payapi.wechat.com/cgi-bin/micropay.cgi");
+            string result = webpost(postdata, payapi_host + "cgi-bin/micropay.cgi");
             #endregion
 
             #region 解析返回参数
@@ -192,7 +194,7 @@ namespace SelriTo.tencentOverSea
 
             string postdata = RequestBuilder(kv, payinfo["partnerkey"]);
 
-            string result = webpost(postdata, "https://payapi.wechat.com/cgi-bin/orderquery.cgi");
+            string result = webpost(postdata, payapi_host + "cgi-bin/orderquery.cgi");
 
             ResHeader.ResObj = result;
             XmlDocument resxmldoc = new XmlDocument();
@@ -266,7 +268,7 @@ namespace SelriTo.tencentOverSea
             string postdata = RequestBuilder(kv, payinfo["partnerkey"]);
             #endregion
             #region 请求
-            string result = webpost(postdata, "https://payapi.wechat.com/cgi-bin/refund.cgi");
+            string result = webpost(postdata, payapi_host + "cgi-bin/refund.cgi");
             #endregion
 
             #region 解析返回参数
@@ -319,7 +321,7 @@ namespace SelriTo.tencentOverSea
             string postdata = RequestBuilder(kv, payinfo["partnerkey"]);
             #endregion
             #region 请求
-            string result = webpost(postdata, "https://payapi.wechat.com/cgi-bin/refundquery.cgi");
+            string result = webpost(postdata, payapi_host + "cgi-bin/refundquery.cgi");
             #endregion
 
             #region 解析返回参数
@@ -609,6 +611,7 @@ namespace SelriTo.tencentOverSea
             StreamReader reader = new StreamReader(response.GetResponseStream(), encoding);
 
             string result = reader.ReadToEnd();
+            response.Close();
 
             #endregion
 
