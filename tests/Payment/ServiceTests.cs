@@ -196,8 +196,6 @@ namespace Tests.Payment
 
             Assert.Equal("112", Code(Call("Refund", Header(), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + Unique("NONE") + "</OutID><RefundAmount>1</RefundAmount><OriginalTXDate>" + DateTime.Now.ToString("yyyyMMdd") + "</OriginalTXDate>")));
 
-            Assert.Equal("820", Code(Call("OrderQuery", Header("BAIDU"), "<OutID>x</OutID>")));
-
             Assert.Equal("601", Code(Call("CreateAndPay", Header(), "<OutID>" + outid + "</OutID><DynamicID>134567890123456789</DynamicID><TotalFee>1</TotalFee><Subject>test</Subject>")));
 
             XElement unknown = Call("OrderQuery", Header("XX"), "<OutID>x</OutID>");

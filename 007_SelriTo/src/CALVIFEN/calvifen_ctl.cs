@@ -11,7 +11,7 @@ namespace SelriTo.CALVIFEN
 {
     class calvifen_ctl : SelriTo.common.Ictl
     {
-        public static readonly string ServerUrl = "http://203.0.113.10:8089/Home/WZQrcode/";
+        public static readonly string ServerUrl = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["calvifen_url"]) ? "http://203.0.113.10:8089/Home/WZQrcode/" : System.Configuration.ConfigurationSettings.AppSettings["calvifen_url"];
         public precreate_result precreate(DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
             if (seq != null) seq = seq.PadLeft(20, '0');

@@ -16,7 +16,7 @@ namespace SelriTo.MeiTuan
 {
     class mt_ctl : common.Ictl
     {
-        public static readonly string ServerUrl = "http://api.mallmaiton.meituan.com/api/";
+        public static readonly string ServerUrl = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["MT_url"]) ? "http://api.mallmaiton.meituan.com/api/" : ConfigurationSettings.AppSettings["MT_url"];
 
         public precreate_result precreate(Corelib.DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
@@ -316,6 +316,7 @@ namespace SelriTo.MeiTuan
             HttpWebResponse webResponse = (HttpWebResponse)webrequest.GetResponse();
             StreamReader streamReader = new StreamReader(webResponse.GetResponseStream());
             string responsetext = streamReader.ReadToEnd();
+            webResponse.Close();
             return responsetext;
         }
 

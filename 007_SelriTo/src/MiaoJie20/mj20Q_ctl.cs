@@ -55,7 +55,7 @@ namespace SelriTo.MiaoJie20
             ResHeader.ResObj = common.common.ObjToJson(resp);
             // Only TRADE_SUCCESS builds OR. TRADE_FINISHED reports that the voucher was already
             // verified. Any other status asks the cashier to check the voucher and enter it again.
-            common.proxy.createandpay_proxy(() => resp != null && string.IsNullOrEmpty(resp.ErrCode) && resp.OnsiteTradeQueryResponse != null,
+            common.proxy.createandpay_proxy(() => resp != null && string.IsNullOrEmpty(resp.ErrCode) || resp.OnsiteTradeQueryResponse != null,
                 () => resp.OnsiteTradeQueryResponse.TradeStatus == "TRADE_SUCCESS", new string[0],
                 () => resp.OnsiteTradeQueryResponse.TradeStatus, orderquery, () =>
                    {

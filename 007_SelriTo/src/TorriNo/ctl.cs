@@ -151,11 +151,11 @@ namespace SelriTo.TorriNo
                     // Only data.status "1" counts as paid here. Any other value is passed on
                     // through the next delegate.
                     return resp.data.status == "1";
-                }, new string[0],
+                },
                 delegate()
                 {
                     return resp.data.status;
-                }, orderquery,
+                },
                 delegate()
                 {
                     OR = new OrderResult()
@@ -174,6 +174,11 @@ namespace SelriTo.TorriNo
                         TXType = "SA",
                         ExtResult = GetPayChannel(resp.data.promotion_fee, Request.RequestParam.TotalFee)
                     };
+                },
+                new common.common.QueryFun(orderquery),
+                delegate()
+                {   //<<查询订单>> 执行后
+                    Flow.confirmtransaction(ds, Request.Header, ref OR, ExtValueVO);
                 },
                 ref OR, ref ResHeader, ds, Request, seq,
                 delegate()

@@ -283,7 +283,7 @@ namespace SelriTo.YiZhiFu
 			throw new Exception("\u8BE5\u652F\u4ED8\u65B9\u5F0F\u6682\u4E0D\u652F\u6301\u8BE5\u529F\u80FD");
         }
 
-        public static readonly string ServerUrl = "https://webpaywg.bestpay.com.cn/";
+        public static readonly string ServerUrl = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["YZF_url"]) ? "https://webpaywg.bestpay.com.cn/" : System.Configuration.ConfigurationSettings.AppSettings["YZF_url"];
 
         #region 支付签名生成
 
@@ -441,6 +441,7 @@ namespace SelriTo.YiZhiFu
             HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
             StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), encode);
             string responseContent = streamReader.ReadToEnd();
+            httpWebResponse.Close();
             return responseContent;
 
         }

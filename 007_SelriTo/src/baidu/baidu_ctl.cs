@@ -21,6 +21,7 @@ namespace SelriTo.baidu
     {
         public static string baidu_id = ConfigurationSettings.AppSettings["baidu_id"];
         public static string baidu_key = ConfigurationSettings.AppSettings["baidu_key"];
+        public static string baidu_url = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["baidu_url"]) ? "https://www.baifubao.com" : ConfigurationSettings.AppSettings["baidu_url"];
 
         public precreate_result precreate(DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
@@ -57,7 +58,7 @@ namespace SelriTo.baidu
             l_kv.Add(new KeyValuePair<string, string>("output_type", "1"));
             // The one-argument BuildSign turns the list, sign included, into a query string that
             // Get appends to the URL.
-            string result = Get(BuildSign(l_kv), @"https://www.baifubao.com/o2o/0/code/0/create/0");
+            string result = Get(BuildSign(l_kv), baidu_url + "/o2o/0/code/0/create/0");
             ResHeader.ResObj = result;
             baidu_obj.micropayRsp_data resp = null;
             resp = common.common.JsonToObj<baidu_obj.micropayRsp_data>(ResHeader.ResObj);
@@ -104,7 +105,7 @@ namespace SelriTo.baidu
             // upper-case hex without dashes. The other methods use common.common.MD5 instead.
             l_kv.Add(new KeyValuePair<string, string>("sign", GetMD5(BuildSign(l_kv, baidu_key, ""))));
 
-            string result = Get(BuildSign(l_kv), @"https://www.baifubao.com/o2o/0/b2c/0/api/0/pay/0");
+            string result = Get(BuildSign(l_kv), baidu_url + "/o2o/0/b2c/0/api/0/pay/0");
             ResHeader.ResObj =result;//返回值得赋值
             // Any answer containing "OK" is treated as a pay answer with an object in content.
             // Anything else is read as an error answer and thrown as ret followed by msg.
@@ -174,7 +175,7 @@ namespace SelriTo.baidu
             l_kv.Add(new KeyValuePair<string, string>("sign_method", "1"));            
             l_kv.Add(new KeyValuePair<string, string>("sign", common.common.MD5(BuildSign(l_kv, baidu_key, ""))));
 
-            string result = Get(BuildSign(l_kv), @"https://www.baifubao.com/o2o/0/b2c/0/api/0/query_trans/0");
+            string result = Get(BuildSign(l_kv), baidu_url + "/o2o/0/b2c/0/api/0/query_trans/0");
             ResHeader.ResObj = result;
             JObject json = JObject.Parse(result);
             // Only ret "0" goes on to the proxy. Any other ret is thrown with the service's msg
@@ -253,7 +254,7 @@ namespace SelriTo.baidu
             // value held in the list.
             l_kv.Add(new KeyValuePair<string, string>("sign", common.common.MD5(BuildSign(l_kv, baidu_key,"Return"))));
 
-            string result = Get(BuildSign(l_kv), @"https://www.baifubao.com/api/0/refund");
+            string result = Get(BuildSign(l_kv), baidu_url + "/api/0/refund");
             ResHeader.ResObj = result;
             XmlDocument xmldoc = new System.Xml.XmlDocument();
             // The refund answer is XML, unlike the JSON answers of the other calls. The "response"

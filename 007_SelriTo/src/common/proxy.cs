@@ -99,6 +99,17 @@ namespace SelriTo.common
             }
         }
 
+        /// <summary>
+        /// The form with a step run after the order query: any unpaid state is queried through dg
+        /// (again while the query answers that state), and afterquery runs once a query found it paid.
+        /// </summary>
+        public static void createandpay_proxy(Func<bool> pd1, Func<bool> pd2, Func<string> loopobj, Action getvalue, common.QueryFun dg, Action afterquery, ref OrderResult OR, ref ResponseHeader ResHeader, Corelib.DataAccess ds, dynamic Request, string seq, Func<string> pd2err, Func<string> pd1err, ExtValue piev = null)
+        {
+            string[] looperr = { null };
+            createandpay_proxy(pd1, pd2, looperr, () => looperr[0] = loopobj(), dg, getvalue, ref OR, ref ResHeader, ds, (object)Request, seq, pd2err, pd1err, piev);
+            if (looperr[0] != null) afterquery();
+        }
+
         public static void orderquery_proxy(Func<bool> pd1, Func<bool> pd2, Func<bool> pd3, Action getvalue, ref OrderResult OR, ref ResponseHeader ResHeader, Corelib.DataAccess ds, dynamic Request, Func<string> loopobj, Func<string> pd2err, Func<string> pd1err, ExtValue piev = null, string looperr = "")
         {
             Mapping mp = new Mapping(Request.Header.Type);
