@@ -1085,6 +1085,9 @@ create or replace table EB_SELLER_WS (
   WS_TERMINAL_SN VARCHAR(256),
   WS_TERMINAL_KEY VARCHAR(256)
 );
+-- The seller of the tills' SellerID 10301 for WS (read by EB_SELLER_ID whatever the AccountMode): its activation
+-- code for the stand-in (stubs/Channels/WoSai.cs); the terminal is activated on first use and stored here.
+insert into EB_SELLER_WS (EB_SELLER_ID, STORECODE, WS_CODE) values ('10301', '10301', '73450001');
 
 create or replace table EB_SELLER_HM (
   EB_SELLER_ID VARCHAR(64),

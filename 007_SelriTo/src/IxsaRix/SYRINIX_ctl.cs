@@ -14,6 +14,7 @@ namespace SelriTo.IxsaRix
 {
     public class SYRINIX_ctl : Ictl
     {
+        static readonly string Url = string.IsNullOrEmpty(System.Configuration.ConfigurationSettings.AppSettings["SYRINIX_Url"]) ? "http://pospay.example/index.php/Admin/Pospay/" : System.Configuration.ConfigurationSettings.AppSettings["SYRINIX_Url"];
         public precreate_result precreate(DataAccess ds, string seq, PrecreateRequest Request, ref ResponseHeader ResHeader)
         {
             var extatt = common.common.get_payinfo(ds, Request.Header, new string[] { "SYRINIX_Login", "SYRINIX_Pwd" });
@@ -32,7 +33,7 @@ namespace SelriTo.IxsaRix
             signPara.Add(new KeyValuePair<string, string>("terminal_no", Request.Header.TillID));
             if (Request.Header.Type == "SYRINIX_WX")//微信主扫
             {
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/weixin");
+                pay_return = webget(BuildSignGet(signPara), Url + "weixin");
                 ResHeader.ResObj = pay_return;
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(ResHeader.ResObj);
@@ -42,7 +43,7 @@ namespace SelriTo.IxsaRix
             }
             else if (Request.Header.Type == "SYRINIX_ZFB")//支付宝主扫
             {
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/zfb");
+                pay_return = webget(BuildSignGet(signPara), Url + "zfb");
                 ResHeader.ResObj = pay_return;
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(ResHeader.ResObj);
@@ -52,7 +53,7 @@ namespace SelriTo.IxsaRix
             }
             else if (Request.Header.Type == "SYRINIX_BDQB")//百度钱包主扫
             {
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/baibao");
+                pay_return = webget(BuildSignGet(signPara), Url + "baibao");
                 ResHeader.ResObj = pay_return;
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(ResHeader.ResObj);
@@ -83,7 +84,7 @@ namespace SelriTo.IxsaRix
             signPara.Add(new KeyValuePair<string, string>("terminal_no", Request.Header.TillID));
             if (Request.Header.Type == "SYRINIX_WX")//微信刷卡
             {
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/weixin");
+                pay_return = webget(BuildSignGet(signPara), Url + "weixin");
                 ResHeader.ResObj = pay_return;
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
@@ -110,7 +111,7 @@ namespace SelriTo.IxsaRix
             else if (Request.Header.Type == "SYRINIX_ZFB")//支付宝刷卡
             {
                 signPara.Add(new KeyValuePair<string, string>("mach_order_id", seq));
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/zfb");
+                pay_return = webget(BuildSignGet(signPara), Url + "zfb");
                 ResHeader.ResObj = pay_return;
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
@@ -141,7 +142,7 @@ namespace SelriTo.IxsaRix
             }
             else if (Request.Header.Type == "SYRINIX_BDQB")//百度钱包刷卡
             {
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/baibao");
+                pay_return = webget(BuildSignGet(signPara), Url + "baibao");
                 ResHeader.ResObj = pay_return;
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
@@ -195,7 +196,7 @@ namespace SelriTo.IxsaRix
                 {
                     signPara.Add(new KeyValuePair<string, string>("order_no", dt.Rows[0]["TRADE_NO"].ToString()));
                 }
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/checkwx");
+                pay_return = webget(BuildSignGet(signPara), Url + "checkwx");
                 ResHeader.ResObj = pay_return;
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
@@ -235,7 +236,7 @@ namespace SelriTo.IxsaRix
                 {
                     signPara.Add(new KeyValuePair<string, string>("auth_code", dt.Rows[0]["DYNAMICID"].ToString()));
                 }
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/checkzfb");
+                pay_return = webget(BuildSignGet(signPara), Url + "checkzfb");
                 ResHeader.ResObj = pay_return;
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
@@ -255,7 +256,7 @@ namespace SelriTo.IxsaRix
                     {
                         ExtResult = root.SelectSingleNode("item/msg").InnerText,
                         RefundTradeNO = Request.RequestParam.TradeNO,
-                        OutID = root.SelectSingleNode("item/mach_order_id").InnerText,
+                        OutID = Request.RequestParam.OutID,
                         Status = "30",
                         TotalFee = Request.RequestParam.TotalFee,
                         ActualFee = "",
@@ -280,7 +281,7 @@ namespace SelriTo.IxsaRix
                 {
                     signPara.Add(new KeyValuePair<string, string>("order_no", dt.Rows[0]["TRADE_NO"].ToString()));
                 }
-                pay_return = webget(BuildSignGet(signPara), "http://pospay.example/index.php/Admin/Pospay/checkbfb");
+                pay_return = webget(BuildSignGet(signPara), Url + "checkbfb");
                 ResHeader.ResObj = pay_return;
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
@@ -325,7 +326,7 @@ namespace SelriTo.IxsaRix
             {
                 signPara.Add(new KeyValuePair<string, string>("numscreen", common.common.ConvertFee(dt.Rows[0]["AMOUNT"].ToString())));
                 signPara.Add(new KeyValuePair<string, string>("refund_fee", common.common.ConvertFee(Request.RequestParam.RefundAmount)));
-                pay_return = webpost(BuildSignPost(signPara), "http://pospay.example/index.php/Admin/Pospay/refundwx", SYRINIX_Pwd, SYRINIX_Login);
+                pay_return = webpost(BuildSignPost(signPara), Url + "refundwx", SYRINIX_Pwd, SYRINIX_Login);
                 ResHeader.ResObj = pay_return;
                 ResHeader.PostObj = common.common.ObjToJson(signPara);
                 doc.LoadXml(ResHeader.ResObj);
@@ -357,7 +358,7 @@ namespace SelriTo.IxsaRix
                     signPara.Add(new KeyValuePair<string, string>("request_no", sr));
                   
                 }
-                pay_return = webpost(BuildSignPost(signPara), "http://pospay.example/index.php/Admin/Pospay/refundzfb", SYRINIX_Pwd, SYRINIX_Login);
+                pay_return = webpost(BuildSignPost(signPara), Url + "refundzfb", SYRINIX_Pwd, SYRINIX_Login);
                 ResHeader.ResObj = pay_return;
                 ResHeader.PostObj = common.common.ObjToJson(signPara);
                 doc.LoadXml(ResHeader.ResObj);
@@ -384,7 +385,7 @@ namespace SelriTo.IxsaRix
             {
                 signPara.Add(new KeyValuePair<string, string>("cashback_amount", common.common.ConvertFee(Request.RequestParam.RefundAmount)));
                 pay_return = Login(SYRINIX_Pwd, SYRINIX_Login);
-                pay_return = webpost(BuildSignPost(signPara), "http://pospay.example/index.php/Admin/Pospay/cancelbfb", SYRINIX_Pwd, SYRINIX_Login);
+                pay_return = webpost(BuildSignPost(signPara), Url + "cancelbfb", SYRINIX_Pwd, SYRINIX_Login);
                 ResHeader.ResObj = pay_return;
                 ResHeader.PostObj = common.common.ObjToJson(signPara);
                 doc.LoadXml(ResHeader.ResObj);
@@ -455,6 +456,7 @@ namespace SelriTo.IxsaRix
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();//获取响应 
             StreamReader reader = new StreamReader(response.GetResponseStream(), encoding);
             string backStr = reader.ReadToEnd();
+            response.Close();
             return backStr;
         }
         public static void SendLog(string log)
@@ -519,7 +521,7 @@ namespace SelriTo.IxsaRix
                     
                     new KeyValuePair<string, string>("username", vendor_sn),
                     new KeyValuePair<string, string>("password", vendor_key)
-                }), "http://pospay.example/index.php/Admin/Pospay/inter", vendor_key, vendor_sn);
+                }), Url + "inter", vendor_key, vendor_sn);
             return str;
         }
     }

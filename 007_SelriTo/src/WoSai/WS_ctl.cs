@@ -24,7 +24,7 @@ namespace SelriTo.WoSai
     {
         #region 受钱吧
         //远端地址(生成环境)
-        public static readonly string ServerUrl = "https://api.shouqianba.com";
+        public static readonly string ServerUrl = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["WS_Url"]) ? "https://api.shouqianba.com" : ConfigurationSettings.AppSettings["WS_Url"];
 
         /// <summary>
         /// Defaults from configuration; the per-seller path overwrites them, and they stay changed
@@ -103,9 +103,9 @@ namespace SelriTo.WoSai
 
             l_kv = new List<KeyValuePair<string, string>>();
             l_kv.Add(new KeyValuePair<string, string>("terminal_sn", terminal_sn));
-            // The header CRC is sent as client_sn, the order number the aggregator uses to
-            // identify this order.
-            l_kv.Add(new KeyValuePair<string, string>("client_sn", Request.Header.CRC));//原寄者
+            // seq is sent as client_sn, the order number the aggregator uses to identify this
+            // order; orderquery sends the stored OUT_ID (seq) again.
+            l_kv.Add(new KeyValuePair<string, string>("client_sn", seq));//原寄者
             l_kv.Add(new KeyValuePair<string, string>("total_amount", Request.RequestParam.TotalFee));
             l_kv.Add(new KeyValuePair<string, string>("payway", finpay));//
             l_kv.Add(new KeyValuePair<string, string>("subject", "交易简介"));
@@ -501,7 +501,7 @@ namespace SelriTo.WoSai
             {
                 // A FAIL business result returns its error code and message; otherwise the status
                 // is reported with the text explaining SUCCESS and FAIL.
-                return resp.biz_response.result_code == "FAIL" ? resp.biz_response.error_code + " " + resp.biz_response.error_message : "退款状态为：" + resp.biz_response.data.status + " （SUCCESS：退单成功  FAIL：退单失败）";
+                return resp.biz_response.result_code == "FAIL" ? resp.biz_response.error_code + " " + resp.biz_response.error_message : "退款状态为：" + resp.status + " （SUCCESS：退单成功  FAIL：退单失败）";
             }, () =>
             {
                 return resp.error_code.ToString() + " " + resp.error_message.ToString();
@@ -560,6 +560,7 @@ namespace SelriTo.WoSai
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             StreamReader sr = new StreamReader(response.GetResponseStream(), myEncoding);
             string s = sr.ReadToEnd();
+            response.Close();
             return s;
         }
         public static void SendLog(string log)
