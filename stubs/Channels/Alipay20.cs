@@ -7,8 +7,6 @@
 using System;
 using System.Configuration;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -26,7 +24,7 @@ namespace Channels
             JObject reply;
             if (key == null)
                 reply = Fail("40002", "Invalid Arguments", "isv.invalid-app-id");
-            else if (Get(f, "sign_type") != "RSA" || !Signed(Join(f, "sign"), Get(f, "sign"), key))
+            else if (Get(f, "sign_type") != "RSA" || !RsaSigned(Join(f, "sign"), Get(f, "sign"), key))
                 reply = Fail("40002", "Invalid Arguments", "isv.invalid-signature");
             else
             {
@@ -42,22 +40,6 @@ namespace Channels
                 }
             }
             Write(context, new JObject { [method.Replace('.', '_') + "_response"] = reply }.ToString(Formatting.None), "application/json");
-        }
-
-        static bool Signed(string text, string sign, string publicKeyXml)
-        {
-            try
-            {
-                using (var rsa = new RSACryptoServiceProvider())
-                {
-                    rsa.FromXmlString(publicKeyXml);
-                    return rsa.VerifyData(Encoding.UTF8.GetBytes(text), new SHA1CryptoServiceProvider(), Convert.FromBase64String(sign));
-                }
-            }
-            catch (FormatException)
-            {
-                return false;
-            }
         }
 
         static JObject Precreate(JObject biz)

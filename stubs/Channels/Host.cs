@@ -59,6 +59,23 @@ namespace Channels
             using (var sha1 = SHA1.Create()) return Hex(sha1.ComputeHash(Encoding.UTF8.GetBytes(text)));
         }
 
+        /// <summary>Whether sign (base64) is the SHA1withRSA signature of the UTF-8 text under the public key (RSA XML).</summary>
+        public static bool RsaSigned(string text, string sign, string publicKeyXml)
+        {
+            try
+            {
+                using (var rsa = new RSACryptoServiceProvider())
+                {
+                    rsa.FromXmlString(publicKeyXml);
+                    return rsa.VerifyData(Encoding.UTF8.GetBytes(text), new SHA1CryptoServiceProvider(), Convert.FromBase64String(sign));
+                }
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+        }
+
         static string Hex(byte[] hash)
         {
             return string.Concat(hash.Select(b => b.ToString("x2")));

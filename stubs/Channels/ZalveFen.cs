@@ -8,8 +8,6 @@
 // public key (XML of RSACryptoServiceProvider).
 using System;
 using System.Configuration;
-using System.Security.Cryptography;
-using System.Text;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -27,7 +25,7 @@ namespace Channels
             JObject reply;
             if (key == null)
                 reply = Fail("INVALID_APP_ID", "app_id不存在");
-            else if (!Signed("app_id=" + Get(f, "app_id") + "&content=" + HttpUtility.UrlEncode(Get(f, "content")) + "&method=" + Get(f, "method") + "&version=" + Get(f, "version"), Get(f, "sign"), key))
+            else if (!RsaSigned("app_id=" + Get(f, "app_id") + "&content=" + HttpUtility.UrlEncode(Get(f, "content")) + "&method=" + Get(f, "method") + "&version=" + Get(f, "version"), Get(f, "sign"), key))
                 reply = Fail("SIGN_ERROR", "签名错误");
             else
             {
@@ -71,22 +69,6 @@ namespace Channels
                 }
             }
             Write(context, reply.ToString(Formatting.None), "application/json");
-        }
-
-        static bool Signed(string text, string sign, string publicKeyXml)
-        {
-            try
-            {
-                using (var rsa = new RSACryptoServiceProvider())
-                {
-                    rsa.FromXmlString(publicKeyXml);
-                    return rsa.VerifyData(Encoding.UTF8.GetBytes(text), new SHA1CryptoServiceProvider(), Convert.FromBase64String(sign));
-                }
-            }
-            catch (FormatException)
-            {
-                return false;
-            }
         }
 
         static JObject Ok(JObject value)
