@@ -8,11 +8,6 @@ namespace Tests.Payment
     // (stubs/Channels/Alipay20.cs, which checks the RSA sign) in place of Alipay's servers.
     public class Alipay20Tests
     {
-        static string Refund(string refundid, string outid, int fee)
-        {
-            return "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>" + fee + "</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>";
-        }
-
         [Fact]
         public void QrOrderIsPaidWhenTheBuyerPaysThenSaleRefundAndRefundQuery()
         {
@@ -28,11 +23,11 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Call("CreateAndPay", Header("ALI_20"), "<OutID>" + sale + "</OutID><DynamicID>281234567890123456</DynamicID><TotalFee>3</TotalFee><Subject>test</Subject>")), "Status"));
 
             string refundid = Unique("R");
-            Ok(Call("Refund", Header("ALI_20"), Refund(refundid, outid, 4)));
+            Ok(Call("Refund", Header("ALI_20"), RefundParam(refundid, outid, 4)));
             XElement found = Ok(Call("RefundQuery", Header("ALI_20"), "<RefundOutID>" + refundid + "</RefundOutID>"));
             Assert.Equal(refundid, Field(found, "RefundOutID"));
             Assert.Equal("4", Field(found, "TotalFee"));
-            XElement more = Call("Refund", Header("ALI_20"), Refund(Unique("R"), outid, 6));
+            XElement more = Call("Refund", Header("ALI_20"), RefundParam(Unique("R"), outid, 6));
             Assert.Equal("401", Code(more));
             Assert.Equal("接口执行时异常:退款异常:Business Failed", Field(more, "ErrorMSG"));
         }

@@ -12,11 +12,6 @@ namespace Tests.Payment
     {
         const string Hkd = "<ExtParam>{\"Currency\":\"HKD\"}</ExtParam>";
 
-        static string Refund(string refundid, string outid, int fee)
-        {
-            return "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>" + fee + "</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>";
-        }
-
         static string Sale(string outid, int fee)
         {
             return "<OutID>" + outid + "</OutID><DynamicID>281234567890123456</DynamicID><TotalFee>" + fee + "</TotalFee><Subject>test</Subject>";
@@ -43,9 +38,9 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Call("CreateAndPay", Header("ALI"), Sale(sale, 3))), "Status"));
 
             string refundid = Unique("R");
-            Ok(Call("Refund", Header("ALI"), Refund(refundid, outid, 2)));
+            Ok(Call("Refund", Header("ALI"), RefundParam(refundid, outid, 2)));
             Assert.Equal("2/30", StoredRefund("EB_ORDER_ALI", refundid));
-            XElement more = Call("Refund", Header("ALI"), Refund(Unique("R"), outid, 4));
+            XElement more = Call("Refund", Header("ALI"), RefundParam(Unique("R"), outid, 4));
             Assert.Equal("401", Code(more));
             Assert.Equal("接口执行时异常:退款异常:REFUND_AMT_RESTRICTION", Field(more, "ErrorMSG"));
         }
@@ -66,12 +61,12 @@ namespace Tests.Payment
             Assert.Equal("ALIPAY", Field(Ok(Call("OrderQuery", Header("ALI_OS"), "<OutID>" + sale + "</OutID>")), "ExtResult"));
 
             string refundid = Unique("R");
-            Ok(Call("Refund", Header("ALI_OS"), Refund(refundid, sale, 2) + Hkd));
+            Ok(Call("Refund", Header("ALI_OS"), RefundParam(refundid, sale, 2) + Hkd));
             Assert.Equal("2/30", StoredRefund("EB_ORDER_ALI_OVERSEA", refundid));
             XElement found = Ok(Call("RefundQuery", Header("ALI_OS"), "<RefundOutID>" + refundid + "</RefundOutID><RefundAmount>2</RefundAmount>" + Hkd));
             Assert.Equal(refundid, Field(found, "RefundOutID"));
             Assert.Equal("2", Field(found, "TotalFee"));
-            XElement more = Call("Refund", Header("ALI_OS"), Refund(Unique("R"), sale, 4) + Hkd);
+            XElement more = Call("Refund", Header("ALI_OS"), RefundParam(Unique("R"), sale, 4) + Hkd);
             Assert.Equal("401", Code(more));
             Assert.Equal("接口执行时异常:退款异常:FAIL", Field(more, "ErrorMSG"));
         }

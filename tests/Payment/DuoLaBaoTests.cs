@@ -21,14 +21,14 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Call("OrderQuery", Header("DLB_WX"), "<OutID>" + sale + "</OutID>")), "Status"));
 
             string refundid = Unique("R");
-            XElement refund = Ok(Call("Refund", Header("DLB_WX"), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>9</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            XElement refund = Ok(Call("Refund", Header("DLB_WX"), RefundParam(refundid, sale, 9)));
             Assert.Equal("9", Field(refund, "TotalFee"));
             using (var ds = Db.Corelib("selrito"))
             {
                 Assert.Equal("30", ds.GetStringValue("select STATUS from EB_ORDER_DLB_WX where TXTYPE = 'SR' and OUT_REQUEST_NO = ?", new List<Corelib.dsParams> { new Corelib.dsParams("", refundid) }));
             }
 
-            Assert.Equal("112", Code(Call("Refund", Header("DLB_WX"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + Unique("NONE") + "</OutID><RefundAmount>9</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>")));
+            Assert.Equal("112", Code(Call("Refund", Header("DLB_WX"), RefundParam(Unique("R"), Unique("NONE"), 9))));
         }
     }
 }

@@ -26,10 +26,10 @@ namespace Tests.Payment
             BuyerPays(type, code);
             Assert.Equal("30", Field(Ok(Call("CreateAndPay", Header(type), "<OutID>" + outid + "</OutID><DynamicID>" + code + "</DynamicID><TotalFee>3</TotalFee><Subject>test</Subject>")), "Status"));
 
-            XElement tooMuch = Call("Refund", Header(type), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>4</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            XElement tooMuch = Call("Refund", Header(type), RefundParam(Unique("R"), outid, 4));
             Assert.Equal("1702", Code(tooMuch));
             Assert.StartsWith("接口执行时异常:退款通信异常:", Field(tooMuch, "ErrorMSG"));
-            Ok(Call("Refund", Header(type), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>2</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            Ok(Call("Refund", Header(type), RefundParam(Unique("R"), outid, 2)));
             XElement found = Ok(Call("Search", Header(type), "<FromDate>" + Today + "</FromDate><ToDate>" + Today + "</ToDate><OutID>" + outid + "</OutID>"));
             Assert.Contains("SR 30 2", Soap.Find(found, "OrderResults").Elements().Select(r => Field(r, "TXType") + " " + Field(r, "Status") + " " + Field(r, "TotalFee")));
         }

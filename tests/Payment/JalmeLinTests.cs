@@ -12,7 +12,7 @@ namespace Tests.Payment
         static void Refunded(string type, string sale, string fee)
         {
             string refundid = Unique("R");
-            XElement refund = Ok(Call("Refund", Header(type), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>" + fee + "</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            XElement refund = Ok(Call("Refund", Header(type), RefundParam(refundid, sale, fee)));
             Assert.Equal("SR", Field(refund, "TXType"));
             using (var ds = Db.Corelib("selrito"))
             {
@@ -35,7 +35,7 @@ namespace Tests.Payment
             BuyerPays("FY", sale);
             Assert.Equal("30", Field(Ok(Call("CreateAndPay", Header("FY_WX"), "<OutID>" + sale + "</OutID><DynamicID>134567890123456789</DynamicID><TotalFee>3</TotalFee><Subject>test</Subject>")), "Status"));
 
-            Assert.Equal("112", Code(Call("Refund", Header("FY_WX"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + Unique("NONE") + "</OutID><RefundAmount>3</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>")));
+            Assert.Equal("112", Code(Call("Refund", Header("FY_WX"), RefundParam(Unique("R"), Unique("NONE"), 3))));
         }
 
         [Fact]

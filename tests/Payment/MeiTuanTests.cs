@@ -23,7 +23,7 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Sale("CreateAndPay", "<OutID>" + outid + "</OutID><DynamicID>6200000000000001</DynamicID><TotalFee>8</TotalFee><Subject>test</Subject>")), "Status"));
 
             string refund = Unique("R");
-            XElement refunded = Ok(Sale("Refund", "<RefundOutID>" + refund + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>8</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            XElement refunded = Ok(Sale("Refund", RefundParam(refund, outid, 8)));
             Assert.Equal(refund, Field(refunded, "RefundOutID"));
             XElement found = Ok(Sale("Search", "<FromDate>" + Today + "</FromDate><ToDate>" + Today + "</ToDate><OutID>" + outid + "</OutID>"));
             Assert.Equal(new[] { "SA 30", "SR 30" }, Soap.Find(found, "OrderResults").Elements().Select(r => Field(r, "TXType") + " " + Field(r, "Status")).OrderBy(s => s));

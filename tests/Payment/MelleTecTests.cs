@@ -19,12 +19,12 @@ namespace Tests.Payment
             Assert.StartsWith("PAID", BuyerPays("SPRS", sale));
             Assert.Equal("30", Field(Ok(Call("OrderQuery", Header("SPRS_WX"), "<OutID>" + sale + "</OutID>")), "Status"));
 
-            XElement tooMuch = Call("Refund", Header("SPRS_WX"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>7</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            XElement tooMuch = Call("Refund", Header("SPRS_WX"), RefundParam(Unique("R"), sale, 7));
             Assert.Equal("1901", Code(tooMuch));
             Assert.StartsWith("接口执行时异常:退款异常:订单状态为：3999", Field(tooMuch, "ErrorMSG"));
 
             string refundid = Unique("R");
-            Assert.Equal("SR", Field(Ok(Call("Refund", Header("SPRS_WX"), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>6</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>")), "TXType"));
+            Assert.Equal("SR", Field(Ok(Call("Refund", Header("SPRS_WX"), RefundParam(refundid, sale, 6))), "TXType"));
             using (var ds = Db.Corelib("selrito"))
             {
                 Assert.Equal("30", ds.GetStringValue("select STATUS from EB_ORDER_SPRS_WX where TXTYPE = 'SR' and OUT_REQUEST_NO = ?", new List<Corelib.dsParams> { new Corelib.dsParams("", refundid) }));

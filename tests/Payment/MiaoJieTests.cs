@@ -19,7 +19,7 @@ namespace Tests.Payment
 
         static XElement Refund(string type, string outid, string fee)
         {
-            return Call("Refund", Header(type), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>" + fee + "</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            return Call("Refund", Header(type), RefundParam(Unique("R"), outid, fee));
         }
 
         [Fact]

@@ -96,12 +96,11 @@ namespace Tests.Payment
             string outid = PreCreate("5");
             BuyerPays(outid);
             string refundid = Unique("R");
-            string today = DateTime.Now.ToString("yyyyMMdd");
-            XElement refund = Ok(Call("Refund", Header(), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>2</RefundAmount><OriginalTXDate>" + today + "</OriginalTXDate>"));
+            XElement refund = Ok(Call("Refund", Header(), RefundParam(refundid, outid, 2)));
             Assert.Equal("SR", (string)Soap.Find(refund, "TXType"));
             Assert.Equal((string)Soap.Find(refund, "RefundTradeNO"), (string)Soap.Find(Ok(Call("RefundQuery", Header(), "<RefundOutID>" + refundid + "</RefundOutID>")), "RefundTradeNO"));
 
-            XElement found = Ok(Call("Search", Header(), "<FromDate>" + today + "</FromDate><ToDate>" + today + "</ToDate><OutID>" + outid + "</OutID>"));
+            XElement found = Ok(Call("Search", Header(), "<FromDate>" + Today + "</FromDate><ToDate>" + Today + "</ToDate><OutID>" + outid + "</OutID>"));
             Assert.Equal("2", (string)Soap.Find(found, "RecordCount"));
             Assert.Equal(new[] { "SA", "SR" }, Soap.Find(found, "OrderResults").Elements().Select(r => (string)Soap.Find(r, "TXType")).OrderBy(t => t));
         }
@@ -194,7 +193,7 @@ namespace Tests.Payment
             BuyerPays(outid);
             Assert.Equal("606", Code(Call("OrderQuery", Header(), "<OutID>" + outid + "</OutID><TotalFee>2</TotalFee>")));
 
-            Assert.Equal("112", Code(Call("Refund", Header(), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + Unique("NONE") + "</OutID><RefundAmount>1</RefundAmount><OriginalTXDate>" + DateTime.Now.ToString("yyyyMMdd") + "</OriginalTXDate>")));
+            Assert.Equal("112", Code(Call("Refund", Header(), RefundParam(Unique("R"), Unique("NONE"), 1))));
 
             Assert.Equal("601", Code(Call("CreateAndPay", Header(), "<OutID>" + outid + "</OutID><DynamicID>134567890123456789</DynamicID><TotalFee>1</TotalFee><Subject>test</Subject>")));
 

@@ -27,6 +27,12 @@ namespace Tests.Payment
                 + "<TXDate>" + DateTime.Now.ToString("yyyyMMddHHmmss") + "</TXDate>" + extra;
         }
 
+        // The RequestParam of a refund of fee (fen) of today's sale outid.
+        public static string RefundParam(string refundid, string outid, object fee)
+        {
+            return "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>" + fee + "</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>";
+        }
+
         public static XElement Call(string op, string header, string param)
         {
             return Soap.Result(Soap.Post(Web.Payment + "SelriToV2.asmx", Soap.Tempuri + op, op,

@@ -32,12 +32,12 @@ namespace Tests.Payment
             buyer.Join();
 
             string refund = Unique("R");
-            Ok(Dj("Refund", "<RefundOutID>" + refund + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>4</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            Ok(Dj("Refund", RefundParam(refund, sale, 4)));
             XElement found = Ok(Dj("RefundQuery", "<RefundOutID>" + refund + "</RefundOutID>"));
             Assert.Equal("30", Field(found, "Status"));
             Assert.Equal(refund, Field(found, "RefundOutID"));
 
-            XElement over = Dj("Refund", "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + qr + "</OutID><RefundAmount>8</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            XElement over = Dj("Refund", RefundParam(Unique("R"), qr, 8));
             Assert.Equal("702", Code(over));
             Assert.Equal("接口执行时异常:退款通信异常:退款金额超过可退金额", Field(over, "ErrorMSG"));
         }

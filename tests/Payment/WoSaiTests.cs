@@ -35,10 +35,10 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Sale("CreateAndPay", "<OutID>" + outid + "</OutID><DynamicID>134567890123456789</DynamicID><TotalFee>3</TotalFee><Subject>test</Subject>")), "Status"));
             buyer.Join();
 
-            XElement tooMuch = Sale("Refund", "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>4</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            XElement tooMuch = Sale("Refund", RefundParam(Unique("R"), outid, 4));
             Assert.Equal("1501", Code(tooMuch));
             Assert.StartsWith("接口执行时异常:退款异常:", Field(tooMuch, "ErrorMSG"));
-            Ok(Sale("Refund", "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>2</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            Ok(Sale("Refund", RefundParam(Unique("R"), outid, 2)));
             XElement found = Ok(Sale("Search", "<FromDate>" + Today + "</FromDate><ToDate>" + Today + "</ToDate><OutID>" + outid + "</OutID>"));
             Assert.Contains("SR 30 2", Soap.Find(found, "OrderResults").Elements().Select(r => Field(r, "TXType") + " " + Field(r, "Status") + " " + Field(r, "TotalFee")));
         }

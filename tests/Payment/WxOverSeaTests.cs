@@ -27,12 +27,12 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Call("CreateAndPay", Header("WX_OS"), "<OutID>" + sale + "</OutID><DynamicID>134567890123456789</DynamicID><TotalFee>5</TotalFee><Subject>test</Subject>")), "Status"));
 
             string refundid = Unique("R");
-            XElement refund = Ok(Call("Refund", Header("WX_OS"), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>2</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>" + Currency));
+            XElement refund = Ok(Call("Refund", Header("WX_OS"), RefundParam(refundid, sale, 2) + Currency));
             XElement found = Ok(Call("RefundQuery", Header("WX_OS"), "<RefundOutID>" + refundid + "</RefundOutID>"));
             Assert.Equal(Field(refund, "RefundTradeNO"), Field(found, "RefundTradeNO"));
             Assert.Equal("2", Field(found, "TotalFee"));
 
-            XElement tooMuch = Call("Refund", Header("WX_OS"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>4</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>" + Currency);
+            XElement tooMuch = Call("Refund", Header("WX_OS"), RefundParam(Unique("R"), sale, 4) + Currency);
             Assert.Equal("601", Code(tooMuch));
             Assert.StartsWith("接口执行时异常:退款异常:", Field(tooMuch, "ErrorMSG"));
         }

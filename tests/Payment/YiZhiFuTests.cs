@@ -19,11 +19,11 @@ namespace Tests.Payment
             Assert.Equal("30", Field(Ok(Call("OrderQuery", Header("YZF"), "<OutID>" + outid + "</OutID>")), "Status"));
 
             string refund = Unique("R");
-            Ok(Call("Refund", Header("YZF"), "<RefundOutID>" + refund + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>9</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            Ok(Call("Refund", Header("YZF"), RefundParam(refund, outid, 9)));
             XElement found = Ok(Call("Search", Header("YZF"), "<FromDate>" + Today + "</FromDate><ToDate>" + Today + "</ToDate><OutID>" + outid + "</OutID>"));
             Assert.Equal("30", Field(Soap.Find(found, "OrderResults").Elements().Single(r => Field(r, "RefundOutID") == refund), "Status"));
 
-            Assert.Equal("112", Code(Call("Refund", Header("YZF"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + Unique("NONE") + "</OutID><RefundAmount>1</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>")));
+            Assert.Equal("112", Code(Call("Refund", Header("YZF"), RefundParam(Unique("R"), Unique("NONE"), 1))));
         }
     }
 }

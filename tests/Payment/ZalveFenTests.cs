@@ -28,12 +28,12 @@ namespace Tests.Payment
 
             // HM refunds the whole order (no amount is sent), so a second refund is more than was paid.
             string refundid = Unique("R");
-            Ok(Call("Refund", Header("HM_WX"), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>5</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            Ok(Call("Refund", Header("HM_WX"), RefundParam(refundid, outid, 5)));
             using (var ds = Db.Corelib("selrito"))
             {
                 Assert.Equal("5/30", ds.GetStringValue("select AMOUNT || '/' || STATUS from EB_ORDER_HM_WX where TXTYPE = 'SR' and OUT_REQUEST_NO = ?", new List<Corelib.dsParams> { new Corelib.dsParams("", refundid) }));
             }
-            XElement more = Call("Refund", Header("HM_WX"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + outid + "</OutID><RefundAmount>5</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            XElement more = Call("Refund", Header("HM_WX"), RefundParam(Unique("R"), outid, 5));
             Assert.Equal("1801", Code(more));
             Assert.Equal("接口执行时异常:退款异常:REFUND_AMOUNT_EXCEED 退款金额超过可退金额", Field(more, "ErrorMSG"));
         }

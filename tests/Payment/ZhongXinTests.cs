@@ -25,12 +25,12 @@ namespace Tests.Payment
             Assert.Equal("30", Field(paid, "Status"));
 
             string refundid = Unique("R");
-            XElement refund = Ok(Call("Refund", Header("ZX"), "<RefundOutID>" + refundid + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>2</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>"));
+            XElement refund = Ok(Call("Refund", Header("ZX"), RefundParam(refundid, sale, 2)));
             XElement found = Ok(Call("RefundQuery", Header("ZX"), "<RefundOutID>" + refundid + "</RefundOutID>"));
             Assert.Equal(Field(refund, "RefundTradeNO"), Field(found, "RefundTradeNO"));
             Assert.Equal("2", Field(found, "TotalFee"));
 
-            XElement tooMuch = Call("Refund", Header("ZX"), "<RefundOutID>" + Unique("R") + "</RefundOutID><OutID>" + sale + "</OutID><RefundAmount>4</RefundAmount><OriginalTXDate>" + Today + "</OriginalTXDate>");
+            XElement tooMuch = Call("Refund", Header("ZX"), RefundParam(Unique("R"), sale, 4));
             Assert.Equal("701", Code(tooMuch));
             Assert.StartsWith("接口执行时异常:退款异常:", Field(tooMuch, "ErrorMSG"));
         }
