@@ -91,15 +91,16 @@ namespace Channels
         }
 
         /// <summary>
-        /// Refunds part of a paid order: the refund of that number if there is one, else a new one. Answers null and
-        /// the refund, or why not ("NOTPAID", "AMOUNT" where the fee is not positive or more than is left).
+        /// Refunds part of a paid order: the refund of that number if there is one of the same fee, else a new one.
+        /// Answers null and the refund, or why not ("NOTPAID", "AMOUNT" where the fee is not positive, more than is
+        /// left, or not the fee of the refund that already has that number).
         /// </summary>
         public static string AddRefund(Order o, string refundNo, long fee, out Refund refund)
         {
             lock (Sync)
             {
                 refund = o.Refunds.FirstOrDefault(r => r.No == refundNo);
-                if (refund != null) return null;
+                if (refund != null) return refund.Fee == fee ? null : "AMOUNT";
                 if (!o.Paid) return "NOTPAID";
                 if (fee <= 0 || o.Refunded + fee > o.Fee) return "AMOUNT";
                 refund = new Refund { No = refundNo, Id = NewId("R"), Fee = fee };
