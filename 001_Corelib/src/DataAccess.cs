@@ -845,20 +845,22 @@ namespace Corelib
         {
             data = data == null ? "" : data;
 
-            return "'"+ data.Replace("'","’") +"'";
+            return "'"+ (Dbtype == "MYSQL" ? data.Replace("\\", "\\\\") : data).Replace("'","’") +"'";
         }
 
         public string parsedate(string data)
         {
-            DateTime result = Convert.ToDateTime(data);
+            DateTime result;
 
             string str = "";
             try
             {
+                result = Convert.ToDateTime(data);
+
                 if (Dbtype == "ORACLE")
                     str = "to_date('" + result.ToString("yyyy-MM-dd HH:mm:ss") + "','yyyy-MM-dd hh24:mi:ss')";
                 else if (Dbtype == "SQL")
-                    str = "CONVERT(varchar(20),'" + result + "',20)";
+                    str = "CONVERT(varchar(20),'" + result.ToString("yyyy-MM-dd HH:mm:ss") + "',20)";
                 else if (Dbtype == "MYSQL")
                     str = "DATE_FORMAT('" + data + "','%Y-%m-%d %H:%i:%s')";
                 else
@@ -898,7 +900,7 @@ namespace Corelib
                     {
                         DateTime result = Convert.ToDateTime(data);
 
-                        return "CONVERT(varchar(20),'" + result + "',20)";
+                        return "CONVERT(varchar(20),'" + result.ToString("yyyy-MM-dd HH:mm:ss") + "',20)";
                     }
                     catch
                     {
@@ -951,6 +953,8 @@ namespace Corelib
 
             int dotIndex = 0;
 
+            bool hasDigit = false;
+
             for (int i = 0; i < str.Length; i++)
             {
                 if (i == 0 && str.Substring(i, 1) == "-")
@@ -962,9 +966,11 @@ namespace Corelib
                 }
                 else if (!char.IsNumber(str, i))
                     return false;
+                else
+                    hasDigit = true;
             }
 
-            return true;
+            return hasDigit;
         }
 
         public string parseTime(string data)
