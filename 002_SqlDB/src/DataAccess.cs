@@ -597,7 +597,7 @@ public class DataAccess : IDisposable
     public string parsetext(string data)
     {
         //数据库字符串类型的数据处理
-        return "'" + data.Replace("'", "’") + "'";
+        return "'" + (Dbtype == "MYSQL" ? data.Replace("\\", "\\\\") : data).Replace("'", "’") + "'";
     }
     /// <summary>
     /// 说明：根据数据库的类型处理Sql语句中的字段
@@ -626,7 +626,7 @@ public class DataAccess : IDisposable
                 try
                 {
                     DateTime dt = Convert.ToDateTime(data);
-                    return "CONVERT(varchar(20),'" + dt + "',20)";
+                    return "CONVERT(varchar(20),'" + dt.ToString("yyyy-MM-dd HH:mm:ss") + "',20)";
                 }
                 catch
                 {
@@ -670,6 +670,7 @@ public class DataAccess : IDisposable
     {
         str = str.Trim();
         int decimal2 = 0;
+        int digits = 0;
         for (int i = 0; i < str.Length; i++)
         {
             if (i == 0)//第一位
@@ -686,10 +687,11 @@ public class DataAccess : IDisposable
             }
             if (!char.IsNumber(str, i))
                 return false;
+            digits++;
         }
 
 
-        return true;
+        return digits > 0;
     }
     /// <summary>
     /// 处理时间格式
