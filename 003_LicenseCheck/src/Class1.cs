@@ -723,7 +723,7 @@ public class DataAccess : IDisposable
                 {
                     // 如果能转换成时间格式
                     DateTime dt = Convert.ToDateTime(data);
-                    return "CONVERT(varchar(20),'" + dt + "',20)";
+                    return "CONVERT(varchar(20),'" + dt.ToString("yyyy-MM-dd HH:mm:ss") + "',20)";
                 }
                 catch
                 {
@@ -771,6 +771,7 @@ public class DataAccess : IDisposable
     {
         str = str.Trim();
         int i = 0;//小数点计数
+        int digits = 0;
         for (int ii = 0; ii < str.Length; ii++)
         {
             if (ii == 0 && str.Substring(ii, 1) == "-")
@@ -784,9 +785,10 @@ public class DataAccess : IDisposable
             else
             {
                 if (!Char.IsNumber(str, ii)) return false;
+                digits++;
             }
         }
-        return true;
+        return digits > 0;
     }
 
      
@@ -848,7 +850,7 @@ public class DataAccess : IDisposable
             else if (Dbtype == "MYSQL" && pageindex > 0 && pagesize > 0)
             {
                 str = "select * from (" + sqlstr
-                    + ") LIMIT "
+                    + ") TMPTABLE LIMIT "
                     + ((pageindex - 1) * pagesize).ToString()
                     + ","
                     + pagesize.ToString();
