@@ -718,7 +718,7 @@ public class DataAccess : IDisposable
     /// </summary>
     public string parsetext(string data)
     {
-        return "'" + data.Replace("'", "’") + "'";
+        return "'" + (Dbtype == "MYSQL" ? data.Replace("\\", "\\\\") : data).Replace("'", "’") + "'";
     }
 
     /// <summary>
@@ -746,7 +746,7 @@ public class DataAccess : IDisposable
                 try
                 {
                     DateTime d = Convert.ToDateTime(data);
-                    return "CONVERT(varchar(20),'" + d + "',20)";
+                    return "CONVERT(varchar(20),'" + d.ToString("yyyy-MM-dd HH:mm:ss") + "',20)";
                 }
                 catch 
                 {
@@ -795,6 +795,7 @@ public class DataAccess : IDisposable
     {
         str = str.Trim();
         int pointnum = 0;
+        int digits = 0;
         for (int i = 0; i < str.Length; i++)
         {
             if (i == 0 && str.Substring(i, 1) == "-")
@@ -807,8 +808,10 @@ public class DataAccess : IDisposable
             }
             else if (!char.IsNumber(str, i))
                 return false;
+            else
+                digits++;
         }
-        return true;
+        return digits > 0;
     }
 
     /// <summary>
