@@ -83,7 +83,7 @@ namespace testweb
         {
             XmlDocument xmldocument = new XmlDocument();
             xmldocument.LoadXml(xml);
-            string jsoninfo = JsonConvert.SerializeXmlNode(xmldocument);
+            string jsoninfo = JsonConvert.SerializeXmlNode(xmldocument.DocumentElement);
 
             Dictionary<string, object> dict = JsonToObj<dynamic>(jsoninfo);
             return ObjToJson(dict[dict.Keys.FirstOrDefault()]);
