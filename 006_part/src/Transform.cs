@@ -112,6 +112,14 @@ public static class Transform
             // Each array item is converted with ChildName passed as its root name, so every item
             // becomes a ChildName element; a nested array inside an item uses the default "child"
             // for its own items.
+            if (jToken is JValue)
+            {
+                XmlElement XmlElementObj = new XmlDocument().CreateElement(ChildName);
+                XmlElementObj.InnerText = jToken.ToString();
+                SB.Append(XmlElementObj.OuterXml);
+                continue;
+            }
+
             SB.Append(JsonToXml(jToken, ChildName).OuterXml);
         }
 
@@ -202,10 +210,9 @@ public static class Transform
         {
             using (XmlReader XmlReaderObj = XmlReader.Create(XmlStreamObj))
             {
-                XmlSerializer XmlSerializerObj = new XmlSerializer(typeof(T));
+                XmlSerializer XmlSerializerObj = new XmlSerializer(typeof(List<T>));
 
-                // typeof(T) describes the item type, while the result is cast to List<T>; the cast
-                // throws unless the deserialized object is actually a List<T>.
+                // The serializer is built for List<T>, so the deserialized object is a List<T>.
                 return (List<T>)XmlSerializerObj.Deserialize(XmlReaderObj);
             }
         }
