@@ -77,10 +77,10 @@ namespace SelriTo.Alipay20
             //获取交易参数
             ExtValue piev = common.common.get_payinfo(ds, Request.Header, new string[] { "appid_ali", "merchant_private_key", "ali_shopid", "ali_token", "isundertt_ali", "ali_iskoubei" });
 
-            // A value stored in the payment info overrides the config default, and it is assigned
-            // to the static field itself.
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
-            ali_iskoubei = piev.Keys.Contains("ali_iskoubei") ? piev["ali_iskoubei"] : ali_iskoubei;
+            // A value stored in the payment info overrides the config default, and it is held
+            // in a local for this call only.
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
+            string ali_iskoubei = piev.Keys.Contains("ali_iskoubei") ? piev["ali_iskoubei"] : ali_ctl.ali_iskoubei;
 
             #region 科传子商户模式
 
@@ -232,8 +232,8 @@ namespace SelriTo.Alipay20
                 extp = SelriTo.common.common.JsonToObj<ExtParamJson>(Request.RequestParam.ExtParam);
             }
 
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
-            ali_iskoubei = piev.Keys.Contains("ali_iskoubei") ? piev["ali_iskoubei"] : ali_iskoubei;
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
+            string ali_iskoubei = piev.Keys.Contains("ali_iskoubei") ? piev["ali_iskoubei"] : ali_ctl.ali_iskoubei;
 
             #region 科传子商户模式
 
@@ -365,7 +365,7 @@ namespace SelriTo.Alipay20
             //获取交易参数
             ExtValue piev = common.common.get_payinfo(ds, Request.Header, new string[] { "appid_ali", "merchant_private_key", "ali_token", "isundertt_ali" });
 
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
 
             #region 科传子商户模式
 
@@ -461,7 +461,7 @@ namespace SelriTo.Alipay20
 
             //获取交易参数
             ExtValue piev = common.common.get_payinfo(ds, Request.Header, new string[] { "appid_ali", "merchant_private_key", "ali_token", "isundertt_ali" });
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
 
             #region 科传子商户模式
 
@@ -559,7 +559,7 @@ namespace SelriTo.Alipay20
 
             //获取交易参数
             ExtValue piev = common.common.get_payinfo(ds, Request.Header, new string[] { "appid_ali", "merchant_private_key", "ali_token", "isundertt_ali" });
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
 
             #region 科传子商户模式
 
@@ -655,7 +655,7 @@ namespace SelriTo.Alipay20
             //获取交易参数
             ExtValue piev = common.common.get_payinfo(ds, Request.Header, new string[] { "appid_ali", "merchant_private_key", "ali_token", "isundertt_ali" });
 
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
 
             #region 科传子商户模式
 
@@ -694,8 +694,8 @@ namespace SelriTo.Alipay20
             request.BizContent = SelriTo.common.common.ObjToJson(p1);
 
 
-            // This call passes no token, unlike the other operations here.
-            AlipayTradeCancelResponse payResponse = client.Execute(request);
+            // This call passes the token, like the other operations here.
+            AlipayTradeCancelResponse payResponse = client.Execute(request, "", piev["ali_token"]);
             //调用中心接口前，先收集组织响应请求参数及响应结果 
             //调用中心接口前，先收集组织响应请求参数及响应结果 
             //调用中心接口前，先收集组织响应请求参数及响应结果 
@@ -760,7 +760,7 @@ namespace SelriTo.Alipay20
             //获取交易参数
             ExtValue piev = common.common.get_payinfo(ds, Request.Header, new string[] { "appid_ali", "merchant_private_key", "ali_shopid", "ali_token", "isundertt_ali", "ftpuser", "ftppwd" });
 
-            isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : isundertt_ali;
+            string isundertt_ali = piev.Keys.Contains("isundertt_ali") ? piev["isundertt_ali"] : ali_ctl.isundertt_ali;
 
             #region 科传子商户模式
 
