@@ -103,7 +103,7 @@ namespace SelriTo.Alipay20
                 ",buyer_login_id = " + ds.parsetext(result.buyer_login_id) + ",buyer_user_id =" + ds.parsetext(result.buyer_user_id) +
                 ",status = '30',ALIPAY_REFUND_NO = " + ds.parsetext(result.alipay_refund_no) +
                 "  where status <> '30' and txtype = 'SR' and out_request_no = "
-                + ds.parsetext(result.out_request_no) + " and 1 = 1 ");
+                + ds.parsetext(result.out_request_no) + " and out_trade_no = " + ds.parsetext(result.out_trade_no));
             }
             else
             {
@@ -122,11 +122,11 @@ namespace SelriTo.Alipay20
         /// <param name="result"></param>
         public static void fillorder(DataAccess ds, ali_payinfo payinfo,RequestHeader req, ali_orderresult result)
         {
-            // The inserted row is written as txtype 'SA' with status '30' even when the result
-            // describes a refund. seller_id is always left empty.
+            // The inserted row is the refund: txtype 'SR' with status '30'. seller_id is always
+            // left empty.
             ds.RunQuery("insert into EB_ORDER_ALI(" +
                "out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,crc,cashierno,terminal_type,out_request_no,alipay_refund_no,trade_no,seller_id,buyer_login_id,buyer_user_id,txdate,partner,key,shopcode)values(" +
-               ds.parse(result.out_trade_no) + ",'30'," + ds.parsetext("SA") + "," + ds.parsetext(req.TillID) + "," +
+               ds.parse(result.out_trade_no) + ",'30'," + ds.parsetext("SR") + "," + ds.parsetext(req.TillID) + "," +
                ds.parsetext(req.StoreCode) + "," + ds.parsetext(req.MallID) + "," +
                ds.parsetext(result.total_fee) + "," + ds.parsetext(req.CRC) + "," + ds.parsetext(req.CashierNO) + "," +
                ds.parsetext(req.TerminalType) + "," + ds.parsetext(result.out_request_no) + "," + ds.parsetext(result.alipay_refund_no) + "," + ds.parsetext(result.trade_no) + "," +
