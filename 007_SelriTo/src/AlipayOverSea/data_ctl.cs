@@ -55,7 +55,7 @@ namespace SelriTo.AlipayOverSea
                 ds.RunQuery(@"update EB_ORDER_ALI_OVERSEA set last_modify_date = sysdate, trade_no = " + ds.parsetext(result.trade_no)
                         + ",buyer_login_id = " + ds.parsetext(result.buyer_login_id)
                         + @",buyer_user_id =" + ds.parsetext(result.buyer_user_id) + ",status = '30'" + @",ALIPAY_REFUND_NO = " + ds.parsetext(result.alipay_refund_no)
-                        + @"  where status <> '30' and txtype = 'SR' and out_request_no = " + ds.parsetext(result.out_request_no) + " and 1 = 1 ");
+                        + @"  where status <> '30' and txtype = 'SR' and out_request_no = " + ds.parsetext(result.out_request_no) + " and out_trade_no = " + ds.parsetext(result.out_trade_no));
             }
             else
             {
@@ -68,8 +68,8 @@ namespace SelriTo.AlipayOverSea
 
         public static void fillorder(DataAccess ds, ali_payinfo payinfo, RequestHeader req, ali_orderresult result)
         {
-            ds.RunQuery(@"insert into EB_ORDER_ALI(out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,crc,cashierno,terminal_type,out_request_no,alipay_refund_no,trade_no,seller_id,buyer_login_id,buyer_user_id,txdate,partner,key,shopcode)values("
-                + ds.parse(result.out_trade_no) + @",'30'," + ds.parsetext("SA") + "," + ds.parsetext(req.TillID) + @","
+            ds.RunQuery(@"insert into EB_ORDER_ALI_OVERSEA(out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,crc,cashierno,terminal_type,out_request_no,alipay_refund_no,trade_no,seller_id,buyer_login_id,buyer_user_id,txdate,partner,key,shopcode)values("
+                + ds.parse(result.out_trade_no) + @",'30'," + ds.parsetext("SR") + "," + ds.parsetext(req.TillID) + @","
                    + ds.parsetext(req.StoreCode) + "," + ds.parsetext(req.MallID) + "," + ds.parsetext(result.total_fee) + "," + ds.parsetext(req.CRC) + "," + ds.parsetext(req.CashierNO) + @","
                    + ds.parsetext(req.TerminalType) + @"," + ds.parsetext(result.out_request_no) + @"," + ds.parsetext(result.alipay_refund_no) + @"," + ds.parsetext(result.trade_no) + @"," + ds.parsetext("") + @","
                    + ds.parsetext(result.buyer_login_id) + @"," + ds.parsetext(result.buyer_user_id) + @"," + ds.parsetext(req.TXDate) + @"," + ds.parsetext(payinfo.partner) + @"," + ds.parsetext(payinfo.key) + "," + ds.parsetext(req.BSStoreCode) + ")");
