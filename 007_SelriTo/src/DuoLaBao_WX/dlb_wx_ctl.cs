@@ -94,7 +94,7 @@ namespace SelriTo.DuoLaBao_WX
             // and reported without verification.
             if (payResponse.result == "1")
             {
-                if (!Check_Mac(webres, payResponse.hmac))
+                if (!Check_Mac(webres, payResponse.hmac, Key))
                     throw new Exception("签名不一致");
             }
 
@@ -256,7 +256,7 @@ namespace SelriTo.DuoLaBao_WX
             // On success, a signature mismatch throws before the proxy builds a result.
             if (Response.result == "1")
             {
-                if (!Check_Mac(webres, Response.hmac))
+                if (!Check_Mac(webres, Response.hmac, Key))
                     throw new Exception("签名不一致");
             }
 
@@ -491,7 +491,7 @@ namespace SelriTo.DuoLaBao_WX
             return BitConverter.ToString(s).Replace("-", "").ToLower();
         }
         //二次签名校验
-        private bool Check_Mac(string source, string hmac)
+        private bool Check_Mac(string source, string hmac, string key)
         {
             // The signed text is taken from the first "{" at or after index 2 up to the first "}"
             // anywhere in the response, which is the body of the data object. This relies on data
@@ -499,9 +499,9 @@ namespace SelriTo.DuoLaBao_WX
             int a = source.IndexOf("{", 2);
             int b = source.IndexOf("}");
             string json = source.Substring(a, b - a + 1);
-            // The response is checked with the key from application settings, not with the
-            // per-store key that was used to sign the request.
-            string s = GetHMACMD5(json, ConfigurationSettings.AppSettings["DLB_WX_key"]);
+            // The response is checked with the given key, the same per-store key that was used
+            // to sign the request.
+            string s = GetHMACMD5(json, key);
 
             if (s == hmac)
             {
