@@ -78,7 +78,7 @@ namespace SelriTo.DuoLaBao_ZFB
             // unverified.
             if (payResponse.result == "1")  //返回正常
             {
-                if (!Check_Mac(response, payResponse.hmac))
+                if (!Check_Mac(response, payResponse.hmac, DLB_ZFB_key))
                 {
                     throw new Exception("签名不一致");
                 }
@@ -217,7 +217,7 @@ namespace SelriTo.DuoLaBao_ZFB
             orderQueryRsp Response = common.common.JsonToObj<orderQueryRsp>(ResHeader.ResObj);
             if (Response.result == "1")  //返回正常
             {
-                if (!Check_Mac(response, Response.hmac))
+                if (!Check_Mac(response, Response.hmac, DLB_ZFB_key))
                 {
                     throw new Exception("签名不一致");
                 }
@@ -413,7 +413,7 @@ namespace SelriTo.DuoLaBao_ZFB
             return BitConverter.ToString(b).Replace("-", "").ToLower();
         }
 
-        private bool Check_Mac(string source, string hmac)
+        private bool Check_Mac(string source, string hmac, string key)
         {
             // The signed text runs from the first '{' at or after index 2 to the first '}' in the
             // reply, which is the inner data object. This assumes the outer brace sits before
@@ -421,9 +421,9 @@ namespace SelriTo.DuoLaBao_ZFB
             int pos1 = source.IndexOf("{", 2);
             int pos2 = source.IndexOf("}");
             string hmacsource = source.Substring(pos1, pos2 - pos1 + 1);
-            // The reply is checked with the key from application settings, not the per-store key
+            // The reply is checked with the given key, which callers pass as the per-store key
             // used to sign the request.
-            string checkmac = GetHMACMD5(hmacsource, System.Configuration.ConfigurationSettings.AppSettings["DLB_ZFB_key"]);
+            string checkmac = GetHMACMD5(hmacsource, key);
             if (checkmac == hmac)
             {
                 return true;
