@@ -147,7 +147,7 @@ namespace SelriTo.IxsaRix
                 doc.LoadXml(ResHeader.ResObj);
                 XmlNode root = doc.SelectSingleNode("article");
 
-                proxy.createandpay_proxy(() => !(root == null), () => root.SelectSingleNode("item/msg").InnerText.ToUpper() == "OK", new string[] { "item/msg" }, () => root.SelectSingleNode("item/msg").InnerText, orderquery, () =>
+                proxy.createandpay_proxy(() => !(root == null), () => root.SelectSingleNode("item/msg").InnerText.ToUpper() == "OK", new string[] { "请求处理中" }, () => root.SelectSingleNode("item/msg").InnerText, orderquery, () =>
                 {
                     OR = new OrderResult()
                     {
