@@ -33,6 +33,8 @@ namespace SelriTo.JalmeLin
                 switch (action)
                 {
                     case common.Operation.precreate:
+                        if (!result.status)
+                            break;
                         result.qr_url = root.SelectSingleNode("QRCode").InnerText;
                         piev.Add("TRADE_NO", root.SelectSingleNode("out_trade_no").InnerText);
                         break;
