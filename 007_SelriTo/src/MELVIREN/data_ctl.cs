@@ -27,7 +27,7 @@ namespace SelriTo.MELVIREN
 
         public static void updatestatus(Corelib.DataAccess ds, string code, string out_id, string txtype, string refund_out_id = "")
         {
-            ds.RunQuery("update EB_ORDER_MELVIREN set last_modify_date = sysdate, status = " + ds.parsetext(code) + " where status <> " + ds.parsetext(code) + " and txtype = " + ds.parsetext(txtype) + " and out_refund_req_no " + (refund_out_id == "" ? " is null " : " = " + ds.parsetext(refund_out_id)) + " and out_id = " + ds.parsetext(out_id));
+            ds.RunQuery("update EB_ORDER_MELVIREN set last_modify_date = sysdate, status = " + ds.parsetext(code) + " where status <> " + ds.parsetext(code) + " and txtype = " + ds.parsetext(txtype) + " and refund_out_id " + (refund_out_id == "" ? " is null " : " = " + ds.parsetext(refund_out_id)) + " and out_id = " + ds.parsetext(out_id));
         }
 
         public static void confirmorder(Corelib.DataAccess ds, string status, melviren_orderresult result)
