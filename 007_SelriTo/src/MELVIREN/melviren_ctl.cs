@@ -42,7 +42,7 @@ namespace SelriTo.MELVIREN
 			
 			rtnStr = common.common.ObjToJson(param);
 			
-			if(param[0] != "ERROR" || param[0] == "00"){
+			if(param[0] != "ERROR" && param[0] == "00"){
 				res.header.errorcode = "0";
 				res.header.errormsg = "";
 				res.melviren_result = new melviren_qrcoderesult(){out_id = seq,qrcode = param[2] , picurl = param[3]};
@@ -228,6 +228,10 @@ namespace SelriTo.MELVIREN
 				uint.TryParse(parts[3],out colno);
 				using(DataAccess keyds = new DataAccess(null,null,null)){
 					key = keyds.GetStringValue("select A" + colno.ToString().PadLeft(3,'0') + " from SS_SECRET_KEY where ROWNO = " + keyds.parse(parts[2]),null,CommandType.Text);
+				}
+				string sign = FormsAuthentication.HashPasswordForStoringInConfigFile(parts[0] + "|" + key + "|","MD5");
+				if(string.IsNullOrEmpty(key) || !string.Equals(sign,parts[1],StringComparison.OrdinalIgnoreCase)){
+					throw new Exception("第三方接口返回接口字符串格式不正确");
 				}
 				return Des.DESDeCode(parts[0],key);
 			}else{
