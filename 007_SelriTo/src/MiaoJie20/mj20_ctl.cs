@@ -94,10 +94,9 @@ namespace SelriTo.MiaoJie20
             #region 固定次数询问调用支付宝订单confirm方法
 
             int count = 0;
-            // Confirms the payment with the provider, retrying every 2 seconds. confirm returns
-            // the trade number on success and throws otherwise, so an empty result does not occur
-            // and the first failure ends the method with an exception instead of retrying.
-            while (string.IsNullOrEmpty(confirm(ServerUrl, appkey, appSecret, sessionKey, resp.OnsiteTradeCreateResponse.TradeNo, "pay")))
+            // Confirms the payment with the provider, retrying every 2 seconds while the
+            // confirmation fails or returns no trade number.
+            while (string.IsNullOrEmpty(confirm_once(ServerUrl, appkey, appSecret, sessionKey, resp.OnsiteTradeCreateResponse.TradeNo, "pay")))
             {
                 System.Threading.Thread.Sleep(2000);
                 count++;
@@ -183,7 +182,7 @@ namespace SelriTo.MiaoJie20
             int count = 0;
             // Re-confirms the payment after each query, with the same 5-retry, 2-second pacing as
             // in createandpay.
-            while (string.IsNullOrEmpty(confirm(ServerUrl, appkey, appSecret, sessionKey, resp.OnsiteTradeQueryResponse.TradeNo, "pay")))
+            while (string.IsNullOrEmpty(confirm_once(ServerUrl, appkey, appSecret, sessionKey, resp.OnsiteTradeQueryResponse.TradeNo, "pay")))
             {
                 System.Threading.Thread.Sleep(2000);
                 count++;
@@ -276,7 +275,7 @@ namespace SelriTo.MiaoJie20
                 #region 固定次数询问调用支付宝订单confirm方法
 
                 int count = 0;
-                while (string.IsNullOrEmpty(confirm(ServerUrl, appkey, appSecret, sessionKey, resp.OnsiteTradeRefundResponse.TradeNo, "refund")))
+                while (string.IsNullOrEmpty(confirm_once(ServerUrl, appkey, appSecret, sessionKey, resp.OnsiteTradeRefundResponse.TradeNo, "refund")))
                 {
                     System.Threading.Thread.Sleep(2000);
                     count++;
@@ -408,6 +407,18 @@ namespace SelriTo.MiaoJie20
 
             return eValue;
         }
+        internal static string confirm_once(string url, string appkey, string secret, string sessionKey, string trade_no, string type)
+        {
+            try
+            {
+                return confirm(url, appkey, secret, sessionKey, trade_no, type);
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+
         public static string confirm(string url, string appkey, string secret, string sessionKey, string trade_no, string type)
         {
             string value = "";
@@ -486,16 +497,12 @@ namespace SelriTo.MiaoJie20
                             // row on a full page, so a full page always has exactly pagecount (30)
                             // rows and index 29 is the last one.
                             req.StartKey = res.OnsiteTradeQueryResponseList[pagecount - 1].TradeNo;
-                            // The next page is fetched before the rows below are read, so the rows
-                            // written to the table are those of the newly fetched page, not the
-                            // page that was just checked.
-                            res = client.Execute(req, sessionKey);
+                            // The next page is fetched after the rows below are read.
                         }
 
                         #region 数据处理
-                        // Rows accumulate in lst_srsp across pages and the whole list is passed to
-                        // CreateStatement each time, so rows from earlier pages are inserted again
-                        // on every later page.
+                        // Each page's rows are passed to CreateStatement once and the list is
+                        // then cleared.
                         if (res.OnsiteTradeQueryResponseList.Count() > 0)
                         {
                             //读取数据
@@ -524,8 +531,11 @@ namespace SelriTo.MiaoJie20
 
                             //创建对账文件
                             CreateStatement(ds, lst_srsp);
+                            lst_srsp.Clear();
                         }
                         #endregion
+                        if (!is_end)
+                            res = client.Execute(req, sessionKey);
                     }
                     else
                     {
@@ -559,12 +569,11 @@ namespace SelriTo.MiaoJie20
                             // Same paging rule as for payments: a full page of 30 rows continues
                             // from the trade number of its last row.
                             req.StartKey = res.OnsiteTradeQueryResponseList[pagecount - 1].TradeNo;
-                            res = client.Execute(req, sessionKey);
                         }
 
                         #region 数据处理
-                        // As with payments, lst_refund_srsp grows across pages and is inserted in
-                        // full each time.
+                        // As with payments, lst_refund_srsp holds one page and is cleared after
+                        // it is inserted.
                         if (res.OnsiteTradeQueryResponseList.Count() > 0)
                         {
                             //读取数据
@@ -593,9 +602,12 @@ namespace SelriTo.MiaoJie20
 
                             //创建对账文件
                             CreateStatement(ds, lst_refund_srsp);
+                            lst_refund_srsp.Clear();
 
                         }
                         #endregion
+                        if (!is_refund_end)
+                            res = client.Execute(req, sessionKey);
                     }
                     else
                     {
