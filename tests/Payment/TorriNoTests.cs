@@ -37,9 +37,11 @@ namespace Tests.Payment
             Assert.Equal("30", Field(found, "Status"));
             Assert.Equal(refund, Field(found, "RefundOutID"));
 
-            XElement over = Dj("Refund", RefundParam(Unique("R"), qr, 8));
+            string refused = Unique("R");
+            XElement over = Dj("Refund", RefundParam(refused, qr, 8));
             Assert.Equal("702", Code(over));
             Assert.Equal("接口执行时异常:退款通信异常:退款金额超过可退金额", Field(over, "ErrorMSG"));
+            Assert.Equal("701", Code(Dj("RefundQuery", "<RefundOutID>" + refused + "</RefundOutID>")));
         }
     }
 }

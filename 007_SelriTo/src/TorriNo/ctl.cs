@@ -46,7 +46,7 @@ namespace SelriTo.TorriNo
             ResHeader.ResObj = get_url + "\r\n" + ResHeader.ResObj;
 
             //--------------------------处理返回结果----------------------------
-            if (response.data != null && !string.IsNullOrEmpty(response.data.id))
+            if (response != null && response.data != null && !string.IsNullOrEmpty(response.data.id))
                 ExtValueVO.Add("TRADE_NO", response.data.id);
             // The flag was only needed to build the URL, so it is dropped before ExtValueVO is
             // handed on with the result fields.
@@ -56,7 +56,7 @@ namespace SelriTo.TorriNo
             {
                 ExtValueVO.Add("type", response.data.type);
             }
-            if (response.data != null && !string.IsNullOrEmpty(response.data.promotion_fee))  //平台优惠
+            if (response != null && response.data != null && !string.IsNullOrEmpty(response.data.promotion_fee))  //平台优惠
             {
                 ExtValueVO.Add("PROMOTION_FEE", response.data.promotion_fee);
             }
@@ -128,15 +128,15 @@ namespace SelriTo.TorriNo
             Resp resp = common.common.JsonToObj<Resp>(ResHeader.ResObj);
             ResHeader.ResObj = get_url + "\r\n" + ResHeader.ResObj;  //记录URL
             ExtValueVO.Remove("TorriNo_flag");
-            if (resp.data != null && !string.IsNullOrEmpty(resp.data.promotion_fee))  //平台优惠
+            if (resp != null && resp.data != null && !string.IsNullOrEmpty(resp.data.promotion_fee))  //平台优惠
             {
                 ExtValueVO.Add("PROMOTION_FEE", resp.data.promotion_fee);
             }
-            if (resp.data != null && !string.IsNullOrEmpty(resp.data.share_fee))  //平台抽佣
+            if (resp != null && resp.data != null && !string.IsNullOrEmpty(resp.data.share_fee))  //平台抽佣
             {
                 ExtValueVO.Add("share_fee", resp.data.share_fee);
             }
-            if (resp.data != null && !string.IsNullOrEmpty(resp.data.seller_share_fee))  //商户抽佣
+            if (resp != null && resp.data != null && !string.IsNullOrEmpty(resp.data.seller_share_fee))  //商户抽佣
             {
                 ExtValueVO.Add("seller_share_fee", resp.data.seller_share_fee);
             }
@@ -230,15 +230,15 @@ namespace SelriTo.TorriNo
             {
                 ExtValueVO.Add("TYPE", Request.Header.Type == "DJ_WX" ? "WEIXIN" : "ALIPAY");
             }
-            if (Response.data != null && !string.IsNullOrEmpty(Response.data.promotion_fee))  //平台优惠
+            if (Response != null && Response.data != null && !string.IsNullOrEmpty(Response.data.promotion_fee))  //平台优惠
             {
                 ExtValueVO.Add("PROMOTION_FEE", Response.data.promotion_fee);
             }
-            if (Response.data != null && !string.IsNullOrEmpty(Response.data.share_fee))  //平台抽佣
+            if (Response != null && Response.data != null && !string.IsNullOrEmpty(Response.data.share_fee))  //平台抽佣
             {
                 ExtValueVO.Add("share_fee", Response.data.share_fee);
             }
-            if (Response.data != null && !string.IsNullOrEmpty(Response.data.seller_share_fee))  //商户抽佣
+            if (Response != null && Response.data != null && !string.IsNullOrEmpty(Response.data.seller_share_fee))  //商户抽佣
             {
                 ExtValueVO.Add("seller_share_fee", Response.data.seller_share_fee);
             }
@@ -326,15 +326,15 @@ namespace SelriTo.TorriNo
             Resp Response = common.common.JsonToObj<Resp>(ResHeader.ResObj);
             ResHeader.ResObj = get_url + "\r\n" + ResHeader.ResObj;  //记录URL
 
-            if (Response.data != null && !string.IsNullOrEmpty(Response.data.promotion_fee))  //平台优惠
+            if (Response != null && Response.data != null && !string.IsNullOrEmpty(Response.data.promotion_fee))  //平台优惠
             {
                 ExtValueVO.Add("PROMOTION_FEE", Response.data.promotion_fee);
             }
-            if (Response.data != null && !string.IsNullOrEmpty(Response.data.share_fee))  //平台抽佣
+            if (Response != null && Response.data != null && !string.IsNullOrEmpty(Response.data.share_fee))  //平台抽佣
             {
                 ExtValueVO.Add("share_fee", Response.data.share_fee);
             }
-            if (Response.data != null && !string.IsNullOrEmpty(Response.data.seller_share_fee))  //商户抽佣
+            if (Response != null && Response.data != null && !string.IsNullOrEmpty(Response.data.seller_share_fee))  //商户抽佣
             {
                 ExtValueVO.Add("seller_share_fee", Response.data.seller_share_fee);
             }
@@ -403,16 +403,18 @@ namespace SelriTo.TorriNo
             //--------------------------反序列化------------------------------
             Resp response = common.common.JsonToObj<Resp>(ResHeader.ResObj);
             ResHeader.ResObj = get_url + "\r\n" + ResHeader.ResObj; //记录URL
+            ExtValueVO.Remove("TorriNo_flag");
+            ExtValueVO.Remove("AppSecret");
 
-            if (response.data != null && !string.IsNullOrEmpty(response.data.promotion_fee))  //平台优惠
+            if (response != null && response.data != null && !string.IsNullOrEmpty(response.data.promotion_fee))  //平台优惠
             {
                 ExtValueVO.Add("PROMOTION_FEE", response.data.promotion_fee);
             }
-            if (response.data != null && !string.IsNullOrEmpty(response.data.share_fee))  //平台抽佣
+            if (response != null && response.data != null && !string.IsNullOrEmpty(response.data.share_fee))  //平台抽佣
             {
                 ExtValueVO.Add("share_fee", response.data.share_fee);
             }
-            if (response.data != null && !string.IsNullOrEmpty(response.data.seller_share_fee))  //商户抽佣
+            if (response != null && response.data != null && !string.IsNullOrEmpty(response.data.seller_share_fee))  //商户抽佣
             {
                 ExtValueVO.Add("seller_share_fee", response.data.seller_share_fee);
             }
@@ -462,7 +464,8 @@ namespace SelriTo.TorriNo
             }
             catch (Exception ex)
             {
-                ResHeader.ErrorCode = "703";
+                if (ResHeader.ErrorCode != "701" && ResHeader.ErrorCode != "702")
+                    ResHeader.ErrorCode = "703";
                 throw new Exception("接口执行时异常:" + ex.Message);
 
             }
