@@ -406,14 +406,14 @@ namespace SelriTo.ZalveFen
             // such as 商 counts as 3 bytes.
             webRequest.ContentLength = bs.Length;
             //写数据到request对象里
-            Stream reqStream = webRequest.GetRequestStream();
-            reqStream.Write(bs, 0, bs.Length);
+            using (Stream reqStream = webRequest.GetRequestStream())
+                reqStream.Write(bs, 0, bs.Length);
             //发送请求，获取返回请求对象
-            HttpWebResponse webResp = (HttpWebResponse)webRequest.GetResponse();
+            string sResult;
+            using (HttpWebResponse webResp = (HttpWebResponse)webRequest.GetResponse())
             //从返回请求里读取数据
-            StreamReader objStreamReader = new StreamReader(webResp.GetResponseStream(), encoding);
-            string sResult = objStreamReader.ReadToEnd();
-            objStreamReader.Close();
+            using (StreamReader objStreamReader = new StreamReader(webResp.GetResponseStream(), encoding))
+                sResult = objStreamReader.ReadToEnd();
             // The log holds the full form, including the signature, together with the raw reply.
             SendLog("请求地址：" + url + "\r\n 请求参数：" + postdata + "\r\n 返回：" + sResult);
             return sResult;
