@@ -83,6 +83,7 @@ namespace SelriTo.common
                             Console.WriteLine("Skipping entry outside target folder '{0}'", theEntry.Name);
                             continue;
                         }
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
                         using (FileStream streamWriter = File.Create(entryPath))
                         {
                             int size = 2048;
