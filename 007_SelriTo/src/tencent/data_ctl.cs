@@ -70,7 +70,7 @@ namespace SelriTo.tencent
             // The inserted row starts at status '30'. Its amounts come from the platform result,
             // not from the request.
             ds.RunQuery("insert into EB_ORDER_WX(out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,crc,cashierno,terminal_type,out_refund_no,refund_id,trade_no,txdate,openid,actualfee,couponfee,appid,partnerkey,shopcode)values(" + ds.parse(result.out_trade_no) + ",'30'," +
-               ds.parsetext("SA") + "," + ds.parsetext(req.TillID) +   "," + ds.parsetext(req.StoreCode) + "," +  ds.parsetext(req.MallID) + "," + ds.parsetext(result.total_fee) + "," + ds.parsetext(req.CRC) + "," +
+               ds.parsetext(string.IsNullOrEmpty(result.out_refund_no) ? "SA" : "SR") + "," + ds.parsetext(req.TillID) +   "," + ds.parsetext(req.StoreCode) + "," +  ds.parsetext(req.MallID) + "," + ds.parsetext(result.total_fee) + "," + ds.parsetext(req.CRC) + "," +
                 ds.parsetext(req.CashierNO) + "," + ds.parsetext(req.TerminalType) + "," + ds.parsetext(result.out_refund_no) + "," + ds.parsetext(result.refund_id) + "," + ds.parsetext(result.trade_no) + "," +
                 ds.parsetext(req.TXDate) + "," + ds.parsetext(result.openid) + "," + ds.parsetext(result.actualfee) + "," + ds.parsetext(result.couponfee) + "," + ds.parsetext(payinfo.appid) + "," +
                 ds.parsetext(payinfo.partnerkey) + "," + ds.parsetext(req.BSStoreCode) +  ")");
