@@ -36,10 +36,10 @@ namespace SelriTo.tencent
             precreate_result PR = null;
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "isundertt");
 
-            // A per-store "isundertt" value overrides the config default. Because it is written
-            // into the static field, it is also the value later calls see when their store row
-            // lacks the key.
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            // A per-store "isundertt" value overrides the config default. It is held in a local,
+            // so a store row that lacks the key falls back to the config default for this call
+            // only.
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
 
             // Removed so the flag does not travel on inside payinfo to the proxy helpers.
             payinfo.Remove("isundertt");
@@ -149,7 +149,7 @@ namespace SelriTo.tencent
 
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "isundertt");
 
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
             ExtParamJson epjson = null;
             if (!string.IsNullOrEmpty(Request.RequestParam.ExtParam))
@@ -248,7 +248,7 @@ namespace SelriTo.tencent
         public OrderResult orderquery(DataAccess ds, OrderQueryRequest Request, ref ResponseHeader ResHeader)
         {
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "isundertt");
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
             OrderResult OR = null;
             // Saved before the overwrite below, because under the provider account this store id
@@ -339,7 +339,7 @@ namespace SelriTo.tencent
             OrderResult OR = null;
 
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "user_id", "certpath", "certpwd", "isundertt");
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
             ExtParamJson epjson = null;
             if (!string.IsNullOrEmpty(Request.RequestParam.ExtParam))
@@ -446,7 +446,7 @@ namespace SelriTo.tencent
         {
             OrderResult OR = null;
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "isundertt");
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
 
             string mch_id = payinfo["mch_id"]; 
@@ -520,7 +520,7 @@ namespace SelriTo.tencent
 
 
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "certpath", "certpwd", "isundertt");
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
             // Looks up the stored order before the reversal, so the OutID used below comes from
             // that step.
@@ -573,7 +573,7 @@ namespace SelriTo.tencent
         public string statement(DataAccess ds, StatementRequest Request, ref ResponseHeader ResHeader)
         {
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "isundertt");
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
             // The store's own id is kept for sub_mch_id and for tagging each statement line.
             string sub_mch_id = payinfo["mch_id"]; ;
@@ -651,7 +651,7 @@ namespace SelriTo.tencent
         public DataTable settlement(DataAccess ds, BaseRequest<SettleParams> Request, ref ResponseHeader ResHeader)
         {
             var payinfo = common.common.get_payinfo(ds, Request.Header, "appid", "mch_id", "partnerkey", "isundertt");
-            isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : isunderTT;
+            string isunderTT = payinfo.Keys.Contains("isundertt") ? payinfo["isundertt"] : wx_ctl.isunderTT;
             payinfo.Remove("isundertt");
             string mch_id = payinfo["mch_id"];;
             if (isunderTT == "1")
