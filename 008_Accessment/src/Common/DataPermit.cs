@@ -45,7 +45,7 @@ namespace Common
         {
             var lstResult = common.GetCache(DataPermitRules, "DataRuleText", 60);
             EB_DATAPERMIT_RULE Mod = lstResult.Single(o => o.EB_PERMIT_CODE == EB_PERMIT_CODE && o.EB_CONTRALID == EB_CONTRALID);
-            List<MemoryCondition> result = replace_mc(Mod.Rule_Obj, dic);
+            List<MemoryCondition> result = replace_mc(Mod.Rule_Obj == null ? null : common.JsonToObj<List<MemoryCondition>>(Mod.EB_RULE_TEXT), dic);
             return result;
         }
         /// <summary>
@@ -137,6 +137,10 @@ namespace Common
         /// <returns></returns>
         public static List<MemoryCondition> replace_mc(List<MemoryCondition> l_mc, Dictionary<string, string> dic)
         {
+            if (l_mc == null)
+            {
+                return null;
+            }
             List<MemoryCondition> l = new List<MemoryCondition>(l_mc.Count);
             foreach (var mc in l_mc)
             {
