@@ -106,7 +106,7 @@ namespace Common
             try
             {
 
-                string filePath = @AppDomain.CurrentDomain.BaseDirectory + "\\CRMV2\\Common\\TableCfg.xml";
+                string filePath = @AppDomain.CurrentDomain.BaseDirectory + "\\Common\\TableCfg.xml";
                 var file = XElement.Load(filePath);
                 file.RemoveAll();
                 using (DataAccess dbHelper = new DataAccess())
