@@ -62,8 +62,8 @@ namespace Common
             else
             {
                 // CopyToDataTable throws when no row matches, so an unpaged query with no hits
-                // fails rather than returning an empty table.
-                result.result = re.CopyToDataTable<DataRow>();
+                // keeps the empty table created above.
+                result.result = re.Any() ? re.CopyToDataTable<DataRow>() : result.result;
             }
             // Set again because CopyToDataTable creates a new table without this name.
             result.result.TableName = "memory";
