@@ -104,7 +104,7 @@ namespace Common
                         {
                             p.SetValue(t, null, null);
                         }
-                        else if (type == typeof(Double) || type == typeof(double))
+                        else if ((type == typeof(Double) || type == typeof(double)) && (p.PropertyType == typeof(decimal) || p.PropertyType == typeof(decimal?)))
                         {
                             p.SetValue(t, Convert.ToDecimal(value), null);
                         }
