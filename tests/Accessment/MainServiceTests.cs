@@ -83,6 +83,26 @@ namespace Tests.Accessment
             return Soap.Find(answer, "diffgram").Elements().SelectMany(d => d.Elements("Data")).ToList();
         }
 
+        // Query TypeInfo with conditions given as field, operator, type and value (null: no value); returns the EB_TYPE_IDs found.
+        static IEnumerable<string> Types(params string[] c)
+        {
+            string xml = "";
+            for (int i = 0; i < c.Length; i += 4)
+                xml += "<c:MemoryCondition><c:Field>" + c[i] + "</c:Field><c:Operator>" + c[i + 1] + "</c:Operator><c:Type>" + c[i + 2] + "</c:Type>"
+                    + (c[i + 3] == null ? "<c:value i:nil=\"true\"/>" : "<c:value i:type=\"x:string\">" + c[i + 3] + "</c:value>") + "</c:MemoryCondition>";
+            XElement answer = Soap.Result(Call("Query", "<Model>TypeInfo</Model><Condition " + Ns + ">" + xml + "</Condition>"));
+            Assert.True(Soap.Find(answer, "ErrorMsg").IsEmpty, Soap.Find(answer, "ErrorMsg").Value);
+            return answer.Descendants("EB_TYPE_ID").Select(e => e.Value).OrderBy(s => s);
+        }
+
+        [Fact]
+        public void DateInAndNotEqualAndStringIsNullConditionsKeepTheOtherFilters()
+        {
+            Assert.Equal(new[] { "T01", "T02" }, Types("EB_INDUSTRY_ID", "Equal", "Mstring", "IND01", "EB_LASTMODIFY_DATETIME", "In", "Mdatetime", "2024-06-01 08:00:00,2024-06-02 08:00:00"));
+            Assert.Equal(new[] { "T03" }, Types("EB_INDUSTRY_ID", "Equal", "Mstring", "IND02", "EB_LASTMODIFY_DATETIME", "NotEqual", "Mdatetime", "2024-05-31"));
+            Assert.Empty(Types("EB_INDUSTRY_ID", "Equal", "Mstring", "IND02", "EB_SHIFT_ID", "IsNull", "Mstring", null));
+        }
+
         [Fact]
         public void QueryFiltersSortsAndPages()
         {

@@ -118,11 +118,11 @@ namespace Common
                     switch (mc.Type)
                     {
                         case MType.Mstring: {
-                            if (string.IsNullOrEmpty(mc.value.ToString()) && mc.Operator != MOperator.IsNull)
+                            if (string.IsNullOrEmpty(Convert.ToString(mc.value)) && mc.Operator != MOperator.IsNull)
                             {
                                 continue;
                             }
-                            string v = mc.value as string;
+                            string v = Convert.ToString(mc.value);
                             if (v != null) v = v.Replace("'", "''");
                             string[] vs = v.Split(',');
                             //and or condition special deal
@@ -286,7 +286,7 @@ namespace Common
                             {
                                 continue;
                             }
-                            string v = mc.value.ToString();
+                            string v = Convert.ToString(mc.value);
                             string[] vs = v.Split(',');
                             //and or condition special deal
                             if(mc.Logic == MLogic.And)
@@ -420,7 +420,7 @@ namespace Common
                             {
                                 continue;
                             }
-                            string v = mc.value.ToString();
+                            string v = Convert.ToString(mc.value);
                             string[] vs = v.Split(',');
                             if(mc.Logic == MLogic.And)
                             {//只有and才运行
@@ -430,7 +430,7 @@ namespace Common
                                 subwhere += " and " + f + " >= " + da.parse(mc.value.ToString()) + " and " + f + " <" + da.parse(Convert.ToDateTime(mc.value).AddDays(1).ToString());
                                 break;
                             case MOperator.NotEqual:
-                                subwhere += " and " + f + " < " + da.parse(mc.value.ToString()) + " or " + f + " >=" + da.parse(Convert.ToDateTime(mc.value).AddDays(1).ToString());
+                                subwhere += " and (" + f + " < " + da.parse(mc.value.ToString()) + " or " + f + " >=" + da.parse(Convert.ToDateTime(mc.value).AddDays(1).ToString()) + ")";
                                 break;
                             case MOperator.Like:
                                 subwhere += " and " + f + " like " + da.parse(mc.value.ToString());
@@ -457,10 +457,12 @@ namespace Common
                                 subwhere += " and " + f + " is null";
                                 break;
                             case MOperator.In:
+                                subwhere += " and (1=0";
                                 foreach (string temp in vs)
                                 {
-                                    subwhere += " and " + f + " like " + da.parse(temp);
+                                    subwhere += " or " + f + " like " + da.parse(temp);
                                 }
+                                subwhere += ")";
                                 break;
                             case MOperator.NotIn:
                                 foreach (string temp in vs)
@@ -526,7 +528,7 @@ namespace Common
                                 {
                                     continue;
                                 }
-                                string v = mc.value.ToString();
+                                string v = Convert.ToString(mc.value);
                                 string[] vs = v.Split(',');
                                 if(mc.Logic == MLogic.And)
                                 {//只有and才运
