@@ -425,7 +425,7 @@ public sealed class DataAccess : IDisposable
                     }
                     else if (Dbtype == "SQL")
                     {
-                        return "CONVERT(varchar(20),'" + d + "',20)";
+                        return "CONVERT(varchar(20),'" + d.ToString("yyyy-MM-dd HH:mm:ss") + "',20)";
                     }
                     else if (Dbtype == "H2")
                     {
@@ -445,7 +445,7 @@ public sealed class DataAccess : IDisposable
     /// <returns></returns>
     public string parsetext(string data)
     {
-        return "'" + data.Replace("'", "’") + "'";
+        return "'" + (Dbtype == "MYSQL" ? data.Replace("\\", "\\\\") : data).Replace("'", "’") + "'";
     }
 
     public bool CheckDateString(string as_date)
@@ -472,6 +472,7 @@ public sealed class DataAccess : IDisposable
     {
         str = str.Trim();
         int count = 0;
+        int digits = 0;
         for (int i = 0; i < str.Length; i++)
         {
             if (i == 0 && str.Substring(i, 1) == "-")
@@ -485,8 +486,9 @@ public sealed class DataAccess : IDisposable
             }
             else if (!Char.IsNumber(str, i))
                 return false;
+            digits++;
         }
-        return true;
+        return digits > 0;
     }
 
     /// <summary>
@@ -505,7 +507,7 @@ public sealed class DataAccess : IDisposable
             }
             else if (Dbtype == "SQL")
             {
-                return "cast(" + data + " as int)";
+                return data.IndexOf(".") < 0 ? "cast(" + data + " as int)" : data;
             }
             else if (Dbtype == "MYSQL")
             {
