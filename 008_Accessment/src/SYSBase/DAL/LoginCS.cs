@@ -127,7 +127,7 @@ namespace SYSBase.DAL
                                 user.Ext_Info.Add("UpRole", string.Join(",", da.GetTable($@"With RootNodeCTE(str_role_code,STR_PARENTCODE) 
 As 
 ( 
-Select  str_role_code,STR_PARENTCODE From eb_roleinfo Where  STR_PARENTCODE=" + da.parse(user.Roles[0].StrParentCode) + @" 
+Select  str_role_code,STR_PARENTCODE From eb_roleinfo Where  STR_ROLE_CODE=" + da.parse(user.Roles[0].StrParentCode) + @" 
 Union All 
 Select eb_roleinfo.STR_ROLE_CODE,eb_roleinfo.STR_PARENTCODE From RootNodeCTE 
 Inner Join eb_roleinfo
@@ -148,6 +148,8 @@ On RootNodeCTE.STR_ROLE_CODE  = eb_roleinfo.STR_PARENTCODE
 select str_user_code from eb_userrole where Str_Role_Code in ( Select str_role_code From RootNodeCTE )", null, null, CommandType.Text).AsEnumerable().Select(a => a.Field<string>("str_user_code"))));
                                 break;
                             case "MYSQL":
+                                user.Ext_Info.Add("UpRole", string.Join(",", da.GetTable(@"With Recursive RootNodeCTE(str_role_code,STR_PARENTCODE) As ( Select str_role_code,STR_PARENTCODE From eb_roleinfo Where STR_ROLE_CODE=? Union All Select eb_roleinfo.STR_ROLE_CODE,eb_roleinfo.STR_PARENTCODE From RootNodeCTE Inner Join eb_roleinfo On RootNodeCTE.STR_PARENTCODE = eb_roleinfo.STR_ROLE_CODE ) select str_user_code from eb_userrole where Str_Role_Code in ( Select str_role_code From RootNodeCTE ) union select Str_User_Code from eb_userinfo where Int_Level='1' ", new List<dsParams> { new dsParams("", user.Roles[0].StrParentCode) }, null, CommandType.Text).AsEnumerable().Select(action => action.Field<string>("str_user_code"))));
+                                user.Ext_Info.Add("UnderRole", string.Join(",", da.GetTable(@"With Recursive RootNodeCTE(str_role_code,STR_PARENTCODE) As ( Select str_role_code,STR_PARENTCODE From eb_roleinfo Where STR_ROLE_CODE=? Union All Select eb_roleinfo.STR_ROLE_CODE,eb_roleinfo.STR_PARENTCODE From RootNodeCTE Inner Join eb_roleinfo On RootNodeCTE.STR_ROLE_CODE = eb_roleinfo.STR_PARENTCODE ) select str_user_code from eb_userrole where Str_Role_Code in ( Select str_role_code From RootNodeCTE )", new List<dsParams> { new dsParams("", user.Roles[0].StrRoleCode) }, null, CommandType.Text).AsEnumerable().Select(a => a.Field<string>("str_user_code"))));
                                 break;
                         }
                         Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();//替换条件
