@@ -8,6 +8,8 @@ namespace SYSBase.DAL
 {
     public static class Task
     {
+        private static readonly object InsertSync = new object();
+
         private static IList<EbTask> DataTableToObj(DataTable source)
         {
             List<EbTask> list = new List<EbTask>();
@@ -64,6 +66,7 @@ namespace SYSBase.DAL
 
         public static int insertBySql(EbTask insert)
         {
+            lock (InsertSync)
             using (DataAccess _access = new DataAccess())
             {
                 try
