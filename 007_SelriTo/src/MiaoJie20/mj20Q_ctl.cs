@@ -75,10 +75,9 @@ namespace SelriTo.MiaoJie20
                 new dsParams("",resp.OnsiteTradeQueryResponse.TotalAmount.ToString()),
                 new dsParams("",seq)
             },CommandType.Text);
-            // Confirms the redemption with the platform. An empty trade number is retried every 2
-            // seconds, for at most 5 attempts (about 10 s). confirm throws on an error response,
-            // and that exception leaves the loop.
-            while (string.IsNullOrEmpty(confirm(ServerUrl, appkey, appSecret, sessionkey, resp.OnsiteTradeQueryResponse.TradeNo, "pay")))
+            // Confirms the redemption with the platform. A failed confirmation or an empty trade
+            // number is retried every 2 seconds, for at most 5 attempts (about 10 s).
+            while (string.IsNullOrEmpty(mj20_ctl.confirm_once(ServerUrl, appkey, appSecret, sessionkey, resp.OnsiteTradeQueryResponse.TradeNo, "pay")))
             {
                 Thread.Sleep(2000);
                 i++;
@@ -173,7 +172,7 @@ namespace SelriTo.MiaoJie20
             }, CommandType.Text)))
             {
                 int i=0;
-                while (string.IsNullOrEmpty(confirm(ServerUrl, appkey, appSecret, sessionkey, resp.OnsiteTradeRefundResponse.TradeNo, "refund")))
+                while (string.IsNullOrEmpty(mj20_ctl.confirm_once(ServerUrl, appkey, appSecret, sessionkey, resp.OnsiteTradeRefundResponse.TradeNo, "refund")))
                 {
                     Thread.Sleep(2000);
                     i++;
