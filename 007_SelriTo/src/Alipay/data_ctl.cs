@@ -92,21 +92,21 @@ namespace SelriTo.Alipay
         }
 
         /// <summary>
-        /// If a refund request row exists, it is marked complete. Otherwise a single row holding
-        /// both the payment and the refund is inserted.
+        /// If a refund request row exists, it is marked complete. Otherwise the refund is inserted
+        /// as a finished row.
         /// </summary>
         public static void confirmrefund(DataAccess ds, ali_payinfo payinfo, RequestHeader header, ali_orderresult result)
         {
             //如果退款申请还存在
             if (common.common.check_refundquery(ds, header, result.out_request_no))
             {
-                // Matches on out_request_no alone, not out_trade_no. Skipping rows already at '30'
-                // keeps a repeated confirmation from rewriting the refund number.
+                // Matches on out_request_no and out_trade_no. Skipping rows already at '30' keeps a
+                // repeated confirmation from rewriting the refund number.
                 string sql = "update EB_ORDER_ALI set last_modify_date = sysdate, trade_no = " + ds.parsetext(result.trade_no)
                     + ",buyer_login_id = " + ds.parsetext(result.buyer_login_id)
                     + ",buyer_user_id =" + ds.parsetext(result.buyer_user_id)
                     + ",status = '30',ALIPAY_REFUND_NO = " + ds.parsetext(result.alipay_refund_no)
-                    + "  where status <> '30' and txtype = 'SR' and out_request_no = " + ds.parsetext(result.out_request_no) + " and 1 = 1 ";
+                    + "  where status <> '30' and txtype = 'SR' and out_request_no = " + ds.parsetext(result.out_request_no) + " and out_trade_no = " + ds.parsetext(result.out_trade_no);
 
                 ds.RunQuery(sql, null, CommandType.Text);
             }
@@ -120,8 +120,8 @@ namespace SelriTo.Alipay
         }
 
         /// <summary>
-        /// Inserts a row that is already complete ('30') with txtype 'SA' yet carrying the refund
-        /// request and refund numbers. seller_id is always stored as an empty value.
+        /// Inserts the refund, already complete ('30'), with txtype 'SR' and the refund request and
+        /// refund numbers. seller_id is always stored as an empty value.
         /// </summary>
         public static void fillorder(DataAccess ds,
             ali_payinfo payinfo, RequestHeader req, ali_orderresult result)
@@ -131,7 +131,7 @@ namespace SelriTo.Alipay
                 "(out_trade_no,status,txtype,tillid,storecode,mallid,total_fee,crc,cashierno,terminal_type,out_request_no,alipay_refund_no,trade_no,seller_id,buyer_login_id,buyer_user_id,txdate,partner,key,shopcode)" +
                 "values(" +
                 ds.parsetext(result.out_trade_no) + ",'30'," +
-                ds.parsetext("SA") + "," +
+                ds.parsetext("SR") + "," +
                 ds.parsetext(req.TillID) + "," +
                 ds.parsetext(req.StoreCode) + "," +
                 ds.parsetext(req.MallID) + "," +
