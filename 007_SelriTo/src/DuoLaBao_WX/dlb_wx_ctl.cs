@@ -467,6 +467,7 @@ namespace SelriTo.DuoLaBao_WX
             HttpWebResponse Web_Response = (HttpWebResponse)Web_Request.GetResponse();//对网络请求返回的响应初始化，得到返回结果
             StreamReader Sr = new StreamReader(Web_Response.GetResponseStream(), encoding);//根据结果流对象初始化一个读取器
             string Html = Sr.ReadToEnd();//读取返回的字符串
+            Web_Response.Close();
             return Html;//返回请求的内容，给调用方
         }
         //回调方法

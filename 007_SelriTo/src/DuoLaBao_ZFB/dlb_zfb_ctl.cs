@@ -394,6 +394,7 @@ namespace SelriTo.DuoLaBao_ZFB
             HttpWebResponse httpWebResp = (HttpWebResponse)httpWebReq.GetResponse();
             StreamReader returnStream = new StreamReader(httpWebResp.GetResponseStream(), received);
             string str = returnStream.ReadToEnd();
+            httpWebResp.Close();
             return (str);
         }
         public static bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
