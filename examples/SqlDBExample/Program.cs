@@ -1,4 +1,4 @@
-// Example: a caller of 002_SqlDB's SqlDBClient. Runs two statements with parameters and one with a mistake
+// Example: a caller of SqlDB's SqlDBClient. Runs two statements with parameters and one with a mistake
 // through the SQL-over-WCF service (App.config: its stand-in stubs/SqlDB on 127.0.0.1:8111) and prints the
 // rows, the XML and the server's report of the mistake.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the SQL-over-WCF service that 002_SqlDB's SqlDBClient calls (contract ISqlDB as the client
+// Stand-in for the SQL-over-WCF service that SqlDB's SqlDBClient calls (contract ISqlDB as the client
 // declares it): runs the statement with its parameters (positional ?) on the project's MariaDB through ODBC
 // (Corelib.DataAccess), one page of it when LimitInfo names one, on the database Web.config gives the branch
 // (imsbranch empty: DbConnectionString; else DbConnectionString.<imsbranch>), and answers the table and its

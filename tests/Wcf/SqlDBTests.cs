@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Wcf
 {
-    // 002_SqlDB's SqlDBClient against the SQL-over-WCF stand-in (stubs/SqlDB on 127.0.0.1:8111, database accessment).
+    // SqlDB's SqlDBClient against the SQL-over-WCF stand-in (stubs/SqlDB on 127.0.0.1:8111, database accessment).
     public class SqlDBTests
     {
         [Fact]
