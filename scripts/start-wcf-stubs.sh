@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts the stand-ins of the two WCF client libraries' servers: the SQL-over-WCF service (stubs/SqlDB, for
 # SqlDB) on 127.0.0.1:8111 with the database it queries (scripts/db.sh), and the licence server
-# (stubs/LicenseServer, for 003_LicenseCheck) on 127.0.0.1:8112. Builds them when missing; prints both addresses.
+# (stubs/LicenseServer, for LicenseCheck) on 127.0.0.1:8112. Builds them when missing; prints both addresses.
 # Stop them with scripts/stop-wcf-stubs.sh (the database stays: scripts/db.sh stop).
 set -e
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"

@@ -1,4 +1,4 @@
-// Example: a caller of 003_LicenseCheck's TT_Check_V2Client. Sends one licence to the licence server
+// Example: a caller of LicenseCheck's TT_Check_V2Client. Sends one licence to the licence server
 // (App.config: its stand-in stubs/LicenseServer on 127.0.0.1:8112) and asks for its time; prints both answers.
 using System;
 using System.Text;

@@ -1,4 +1,4 @@
-// Stand-in for the licence server that 003_LicenseCheck's TT_Check_V2Client calls (contract ITT_Check_V2):
+// Stand-in for the licence server that LicenseCheck's TT_Check_V2Client calls (contract ITT_Check_V2):
 // it grants no licence (UpData answers false whatever it is sent) and answers CheckTime with its own clock.
 using System;
 

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Wcf
 {
-    // 003_LicenseCheck's TT_Check_V2Client against the licence server's stand-in (stubs/LicenseServer on 127.0.0.1:8112).
+    // LicenseCheck's TT_Check_V2Client against the licence server's stand-in (stubs/LicenseServer on 127.0.0.1:8112).
     public class LicenseCheckTests
     {
         [Fact]
