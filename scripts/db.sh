@@ -22,7 +22,7 @@ start)
     sql -e "create database if not exists $db character set utf8mb4"
     sql "$db" < "$ROOT/scripts/oracle_compat.sql"
   done
-  [ -f "$ROOT/005_testweb/schema.sql" ] && sql selrito < "$ROOT/005_testweb/schema.sql"
+  [ -f "$ROOT/testweb/schema.sql" ] && sql selrito < "$ROOT/testweb/schema.sql"
   [ -f "$ROOT/008_Accessment/schema.sql" ] && sql accessment < "$ROOT/008_Accessment/schema.sql"
   echo "MariaDB on 127.0.0.1:$DB_PORT" ;;
 stop)

@@ -1,13 +1,13 @@
 #!/bin/bash
-# Starts the payment web service (005_testweb) with what it needs: the database (scripts/db.sh, which loads
-# 005_testweb/schema.sql into selrito), the WeChat Pay stand-in (stubs/WxPay) on 127.0.0.1:8109, the other
+# Starts the payment web service (testweb) with what it needs: the database (scripts/db.sh, which loads
+# testweb/schema.sql into selrito), the WeChat Pay stand-in (stubs/WxPay) on 127.0.0.1:8109, the other
 # channels' stand-in (stubs/Channels) on 127.0.0.1:8110, and the service on 127.0.0.1:8105. Builds both web roots and makes the WX merchant's client certificate
-# (005_testweb/src/testweb/cert/apiclient_cert.p12, password = mch_id; never committed) when missing.
+# (testweb/src/testweb/cert/apiclient_cert.p12, password = mch_id; never committed) when missing.
 set -e
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 cd "$ROOT"
 scripts/db.sh start
-CERT=005_testweb/src/testweb/cert
+CERT=testweb/src/testweb/cert
 if [ ! -f "$CERT/apiclient_cert.p12" ]; then
   mkdir -p "$CERT" .run/cert
   openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=1900000109/O=WxPay stand-in" \
@@ -17,8 +17,8 @@ if [ ! -f "$CERT/apiclient_cert.p12" ]; then
 fi
 dotnet build stubs/WxPay/WxPay.csproj -nologo -v q
 dotnet build stubs/Channels/Channels.csproj -nologo -v q
-dotnet build 005_testweb/testweb.csproj -nologo -v q
+dotnet build testweb/testweb.csproj -nologo -v q
 scripts/web.sh start wxpay stubs/WxPay 8109
 scripts/web.sh start channels stubs/Channels 8110
-scripts/web.sh start testweb 005_testweb/src/testweb 8105
+scripts/web.sh start testweb testweb/src/testweb 8105
 echo "http://127.0.0.1:8105/SelriToV2.asmx"
