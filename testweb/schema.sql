@@ -1,4 +1,4 @@
--- Schema of the payment service (testweb + 007_SelriTo) in MariaDB, sql_mode=ORACLE, database selrito.
+-- Schema of the payment service (testweb + SelriTo) in MariaDB, sql_mode=ORACLE, database selrito.
 -- Loaded by scripts/db.sh. One order table per channel (Mapping.TABLE(); Mapping_Topup for the ALI_OS top-up):
 -- the common order columns, the channel's own id/amount/refund/buyer columns (Mapping), and one column per
 -- seller-setting key the channel's controller asks get_payinfo for (Flow.MakeInsSql turns the keys left in

@@ -1,5 +1,5 @@
 // Stand-in for the client interfaces of Alipay's OpenAPI SDK (Aop.Api), which no package registry
-// serves; only what 007_SelriTo/src/Alipay20/ali_ctl.cs calls.
+// serves; only what SelriTo/src/Alipay20/ali_ctl.cs calls.
 using Newtonsoft.Json;
 
 namespace Aop.Api

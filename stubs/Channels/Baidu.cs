@@ -1,4 +1,4 @@
-// Stand-in for Baifubao (BAIDU, 007_SelriTo/src/baidu/baidu_ctl.cs): signed GET requests whose query is GBK, replies
+// Stand-in for Baifubao (BAIDU, SelriTo/src/baidu/baidu_ctl.cs): signed GET requests whose query is GBK, replies
 // in GBK. Answers /o2o/0/code/0/create/0 (QR order), /o2o/0/b2c/0/api/0/pay/0 (barcode pay), .../query_trans/0
 // (order query) and /api/0/refund (XML reply), for the one merchant (sp_no) of Web.config. The order number is order_no.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the CALVIFEN QR-code server (007_SelriTo/src/CALVIFEN/calvifen_ctl.cs): signed GET requests, JSON
+// Stand-in for the CALVIFEN QR-code server (SelriTo/src/CALVIFEN/calvifen_ctl.cs): signed GET requests, JSON
 // replies with status 1 (success), 3 (waiting for the buyer) or 2 (refused). Answers createPaymentQrcode (QR order),
 // scanQrcode (barcode pay), queryOrder and qrcodeOrderCancle (refund) for the one user of Web.config. The order
 // number is orderSn / order_sn (the merchant's number, which the server answers as its order_sn).

@@ -1,4 +1,4 @@
-// Stand-in for DuoLaBao's open API (DLB_WX / DLB_ZFB, 007_SelriTo/src/DuoLaBao/dlb_ctl.cs over HttpUtils.cs), under
+// Stand-in for DuoLaBao's open API (DLB_WX / DLB_ZFB, SelriTo/src/DuoLaBao/dlb_ctl.cs over HttpUtils.cs), under
 // DLB_Url = .../duolabao: POST /passive/create (a barcode sale, unpaid until the buyer pays its requestNum), GET
 // /order/payresult/{agentNum}/{shopNum}/{requestNum} (status INIT, SUCCESS or REFUND) and POST /order/refund (the rest
 // of the order of requestNum), in JSON {result: success | fail, errorCode, errorMsg, data}. Every request carries the

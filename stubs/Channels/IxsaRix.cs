@@ -1,4 +1,4 @@
-// Stand-in for the IxsaRix pospay server (SYRINIX_WX / SYRINIX_ZFB / SYRINIX_BDQB, 007_SelriTo/src/IxsaRix/SYRINIX_ctl.cs):
+// Stand-in for the IxsaRix pospay server (SYRINIX_WX / SYRINIX_ZFB / SYRINIX_BDQB, SelriTo/src/IxsaRix/SYRINIX_ctl.cs):
 // no signing, the login of Web.config (username, password) in every call; replies <article><item>...</item></article>.
 // Answers, under /index.php/Admin/Pospay/: GET weixin, zfb, baibao (a QR order without code, a barcode sale with the
 // buyer's code), GET checkwx, checkzfb, checkbfb (status "1" paid), POST refundwx, refundzfb, cancelbfb and inter (the

@@ -1,5 +1,5 @@
-// Stand-in for the FY payment server (FY_ALI / FY_WX / FY_CX, 007_SelriTo/src/JalmeLin/ctl.cs): the SOAP 1.1 web
-// service JalmeLin.asmx (namespace http://tempuri.org/) answering, as 007_SelriTo/src/JalmeLin/mpay.cs calls them,
+// Stand-in for the FY payment server (FY_ALI / FY_WX / FY_CX, SelriTo/src/JalmeLin/ctl.cs): the SOAP 1.1 web
+// service JalmeLin.asmx (namespace http://tempuri.org/) answering, as SelriTo/src/JalmeLin/mpay.cs calls them,
 // mPay (payType *_Native: a QR order; *_MicroPay, SVC_Use: a barcode or stored-value card sale, unpaid until the buyer
 // pays orderNo; *_Refund: refunds totalFee of the order of tradeNo) and CheckPayResult (the order of tradeNo). Each
 // returns the text <Result><return_code/><return_desc/>[<QRCode/>][<out_trade_no/>]</Result>, return_code 0 for

@@ -1,4 +1,4 @@
-// Stand-in for MeiTuan's pay-code API (MT, 007_SelriTo/src/MeiTuan/mt_ctl.cs): requests signed with SHA1, JSON
+// Stand-in for MeiTuan's pay-code API (MT, SelriTo/src/MeiTuan/mt_ctl.cs): requests signed with SHA1, JSON
 // replies {err_code, err_str, orderid}. Answers mcreatepaycodeorder (POST form: the barcode order, never paid at
 // once), mqueryorderstatus (err_code "0" paid, "" still paying) and mrefundorder (full refund by orderid), for the
 // one app of Web.config. The order number is outno.

@@ -1,4 +1,4 @@
-// Stand-in for MelleTec's payment server (SPRS_WX / SPRS_ZFB, 007_SelriTo/src/MelleTec/sprs_ctl.cs), under
+// Stand-in for MelleTec's payment server (SPRS_WX / SPRS_ZFB, SelriTo/src/MelleTec/sprs_ctl.cs), under
 // SPRS_url = .../sprs/: POST forms pay (a QR order, paytype W01 WeChat or A01 Alipay, unpaid until the buyer pays its
 // reqsn), query (the order of reqsn: trxstatus 2008 until paid, then 0000) and refund (trxamt fen of the order of
 // oldreqsn), answered in JSON. Requests and replies are signed alike: upper-case hex MD5 of the non-empty fields but

@@ -1,5 +1,5 @@
 // Stand-in for the TOP gateway (Taobao Open Platform, form POST to /router/rest) as MJ20 and MJ20Q call it
-// (007_SelriTo/src/MiaoJie20 through stubs/Top.Api): alibaba.xlife.onsite.trade.create, .query (by trade_no or
+// (SelriTo/src/MiaoJie20 through stubs/Top.Api): alibaba.xlife.onsite.trade.create, .query (by trade_no or
 // out_trade_no, or a voucher's short_trade_no), .refund and .confirm, signed with MD5 over the app secret. Orders
 // are the Record's channel "MJ20": a sale under its out_trade_no (the till's CRC); a voucher is issued when the
 // buyer pays its short code (pay.ashx?channel=MJ20&order=<code>), worth MJ20_voucher_fee fen, and is finished

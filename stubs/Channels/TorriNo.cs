@@ -1,4 +1,4 @@
-// Stand-in for TorriNo's pay server as DJ_ALI and DJ_WX call it (007_SelriTo/src/TorriNo/ctl.cs): one GET address
+// Stand-in for TorriNo's pay server as DJ_ALI and DJ_WX call it (SelriTo/src/TorriNo/ctl.cs): one GET address
 // per merchant, /torrino/<TorriNo_flag>, serves every call, told apart by its parameters: precreate (order, subject,
 // total_fee, code=alipay|wxpay, store), pay (the same with code=<buyer's code>, type=alipay|wxpay), refund (order,
 // store, total_fee, sign = MD5 of the sorted k=v& and key=<AppSecret>) and query (order, store; for orderquery and

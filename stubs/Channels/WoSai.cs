@@ -1,4 +1,4 @@
-// Stand-in for Shouqianba's terminal API (WS_WX / WS_ZFB, 007_SelriTo/src/WoSai/WS_ctl.cs): JSON POSTs whose header
+// Stand-in for Shouqianba's terminal API (WS_WX / WS_ZFB, SelriTo/src/WoSai/WS_ctl.cs): JSON POSTs whose header
 // Authorization is "<sn> <md5(body + key)>", JSON replies {result_code, error_code, error_message, biz_response}.
 // Answers /terminal/activate (the vendor of Web.config with its activation code; the terminal's key is derived from
 // the vendor key and the terminal's sn, so a terminal stays known when this host restarts), /upay/v2/precreate,

@@ -1,4 +1,4 @@
-// Stand-in for WeChat Pay overseas (WX_OS, 007_SelriTo/src/tencentOverSea/wxoversea_ctl.cs): signed XML over POST.
+// Stand-in for WeChat Pay overseas (WX_OS, SelriTo/src/tencentOverSea/wxoversea_ctl.cs): signed XML over POST.
 // Answers pay/unifiedorder (api.mch.weixin.qq.com, reply <xml>) and cgi-bin/micropay.cgi, orderquery.cgi, refund.cgi,
 // refundquery.cgi (payapi.wechat.com, reply <root>) for the one merchant of Web.config, from the Record (channel
 // "WX_OS", order number = out_trade_no). Also holds the XML and sign helpers that ZhongXin.cs shares.

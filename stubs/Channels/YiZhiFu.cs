@@ -1,4 +1,4 @@
-// Stand-in for BestPay's merchant gateway (YZF, 007_SelriTo/src/YiZhiFu/yzf_ctl.cs): POST forms with an MD5 mac,
+// Stand-in for BestPay's merchant gateway (YZF, SelriTo/src/YiZhiFu/yzf_ctl.cs): POST forms with an MD5 mac,
 // JSON replies {success, errorCode, errorMsg, result}. Answers barcode/placeOrder (transStatus B paid, A waiting for
 // the buyer), query/queryOrder and refund/commonRefund, for the one merchant of Web.config. The order number is
 // orderNo (the till's CRC); orderReqNo is kept with it.

@@ -1,4 +1,4 @@
-// Stand-in for the swiftpass gateway of ZX (007_SelriTo/src/ZhongXin/wx_ctl.cs): signed XML (CDATA) POSTed to one
+// Stand-in for the swiftpass gateway of ZX (SelriTo/src/ZhongXin/wx_ctl.cs): signed XML (CDATA) POSTed to one
 // address, the field "service" naming the call. Answers unified.trade.micropay, unified.trade.query,
 // unified.trade.refund and unified.trade.refundquery for the one merchant of Web.config, from the Record (channel
 // "ZX", order number = out_trade_no). Reply <xml>: status "0" when the call got through, result_code "0" when it did.

@@ -1,5 +1,5 @@
 // Stand-in for the client interfaces of Taobao's TOP SDK (Top.Api), which no package registry
-// serves; only what 007_SelriTo/src/MiaoJie20 and 007_SelriTo/src/taobao call.
+// serves; only what SelriTo/src/MiaoJie20 and SelriTo/src/taobao call.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -6,7 +6,7 @@ using static Tests.Payment.Till;
 
 namespace Tests.Payment
 {
-    // DLB_WX (007_SelriTo/src/DuoLaBao) through SelriToV2.asmx, against its stand-in in stubs/Channels. The buyer pays the
+    // DLB_WX (SelriTo/src/DuoLaBao) through SelriToV2.asmx, against its stand-in in stubs/Channels. The buyer pays the
     // sale's CRC (the channel's requestNum). DLB_ZFB runs the same lines.
     public class DuoLaBaoTests
     {

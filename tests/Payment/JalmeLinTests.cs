@@ -5,7 +5,7 @@ using static Tests.Payment.Till;
 
 namespace Tests.Payment
 {
-    // FY_WX and FY_CX (007_SelriTo/src/JalmeLin) through SelriToV2.asmx, against the stand-in stubs/Channels/JalmeLin.asmx.
+    // FY_WX and FY_CX (SelriTo/src/JalmeLin) through SelriToV2.asmx, against the stand-in stubs/Channels/JalmeLin.asmx.
     // FY_ALI runs the lines of FY_WX but for the payType's name.
     public class JalmeLinTests
     {

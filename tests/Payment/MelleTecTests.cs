@@ -5,7 +5,7 @@ using static Tests.Payment.Till;
 
 namespace Tests.Payment
 {
-    // SPRS_WX (007_SelriTo/src/MelleTec) through SelriToV2.asmx, against its stand-in in stubs/Channels, which signs its
+    // SPRS_WX (SelriTo/src/MelleTec) through SelriToV2.asmx, against its stand-in in stubs/Channels, which signs its
     // replies with the merchant key. The buyer pays the OutID (the channel's reqsn). SPRS_ZFB runs the same lines.
     public class MelleTecTests
     {

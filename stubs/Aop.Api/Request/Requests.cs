@@ -1,5 +1,5 @@
 // Stand-in for the request classes of Alipay's OpenAPI SDK (Aop.Api.Request) that
-// 007_SelriTo/src/Alipay20/ali_ctl.cs uses: each names its gateway method and carries BizContent.
+// SelriTo/src/Alipay20/ali_ctl.cs uses: each names its gateway method and carries BizContent.
 namespace Aop.Api.Request
 {
     public class AlipayTradePrecreateRequest : IAopRequest<Aop.Api.Response.AlipayTradePrecreateResponse>

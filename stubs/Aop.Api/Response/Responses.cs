@@ -1,5 +1,5 @@
 // Stand-in for the response classes of Alipay's OpenAPI SDK (Aop.Api.Response) that
-// 007_SelriTo/src/Alipay20/ali_ctl.cs reads; the JSON names are the gateway's reply fields.
+// SelriTo/src/Alipay20/ali_ctl.cs reads; the JSON names are the gateway's reply fields.
 using System.Collections.Generic;
 using Aop.Api.Domain;
 using Newtonsoft.Json;

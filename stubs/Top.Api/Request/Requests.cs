@@ -1,5 +1,5 @@
 // Stand-in for the request classes of Taobao's TOP SDK (Top.Api.Request) for the
-// alibaba.xlife.onsite.trade.* APIs that 007_SelriTo/src/MiaoJie20 calls: each names its API and
+// alibaba.xlife.onsite.trade.* APIs that SelriTo/src/MiaoJie20 calls: each names its API and
 // hands its fields (domain objects as JSON) to the client.
 using System.Collections.Generic;
 using Newtonsoft.Json;

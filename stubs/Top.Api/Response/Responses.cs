@@ -1,5 +1,5 @@
 // Stand-in for the response classes of Taobao's TOP SDK (Top.Api.Response) for the
-// alibaba.xlife.onsite.trade.* APIs, with the fields 007_SelriTo/src/MiaoJie20 reads.
+// alibaba.xlife.onsite.trade.* APIs, with the fields SelriTo/src/MiaoJie20 reads.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
