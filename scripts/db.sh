@@ -23,7 +23,7 @@ start)
     sql "$db" < "$ROOT/scripts/oracle_compat.sql"
   done
   [ -f "$ROOT/testweb/schema.sql" ] && sql selrito < "$ROOT/testweb/schema.sql"
-  [ -f "$ROOT/008_Accessment/schema.sql" ] && sql accessment < "$ROOT/008_Accessment/schema.sql"
+  [ -f "$ROOT/Accessment/schema.sql" ] && sql accessment < "$ROOT/Accessment/schema.sql"
   echo "MariaDB on 127.0.0.1:$DB_PORT" ;;
 stop)
   [ -f "$RUN/mariadb.pid" ] && kill "$(cat "$RUN/mariadb.pid")" 2>/dev/null || true

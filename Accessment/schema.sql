@@ -1,4 +1,4 @@
--- Store assessment (008_Accessment): the tables and columns the Service.aspx jobs read and
+-- Store assessment (Accessment): the tables and columns the Service.aspx jobs read and
 -- write, the sequences the code takes numbers from, and seed rows to run every job.
 -- MariaDB in sql_mode=ORACLE (varchar2, number, date = datetime), loaded by scripts/db.sh.
 
