@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace Tests.Accessment
 {
-    // Posts plain SOAP 1.1 envelopes (basicHttpBinding) to the 008 site's .svc services.
+    // Posts plain SOAP 1.1 envelopes (basicHttpBinding) to the store assessment site's .svc services.
     public static class Soap
     {
         public const string Tempuri = "http://tempuri.org/";
