@@ -601,7 +601,7 @@ namespace SelriTo.tencentOverSea
             // characters give 12 bytes.
             webrequest.ContentLength = byteArray.Length;
 
-            Stream stream = (Stream)webrequest.GetRequestStream();
+            Stream stream = webrequest.GetRequestStream();
             stream.Write(byteArray, 0, byteArray.Length);
 
             #endregion
