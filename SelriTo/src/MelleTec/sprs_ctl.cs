@@ -74,7 +74,7 @@ namespace SelriTo.MelleTec
                     if (!string.IsNullOrEmpty(payResponse.fintime)) keyValues.Add(new KeyValuePair<string, string>("fintime", payResponse.fintime));
                     if (!string.IsNullOrEmpty(payResponse.errmsg)) keyValues.Add(new KeyValuePair<string, string>("errmsg", payResponse.errmsg));
                     if (!string.IsNullOrEmpty(payResponse.payinfo)) keyValues.Add(new KeyValuePair<string, string>("payinfo", payResponse.payinfo));
-                    keyValues.Add(new KeyValuePair<string, string>("key", ConfigurationSettings.AppSettings["SPRS_KEY"]));
+                    keyValues.Add(new KeyValuePair<string, string>("key", sign_key));
                     var sb = new StringBuilder();
                     foreach (var item in keyValues.OrderBy(a => a.Key))
                     {
@@ -192,7 +192,7 @@ namespace SelriTo.MelleTec
                     if (!string.IsNullOrEmpty(Response.fintime)) keyValues.Add(new KeyValuePair<string, string>("fintime", Response.fintime));
                     if (!string.IsNullOrEmpty(Response.randomstr)) keyValues.Add(new KeyValuePair<string, string>("randomstr", Response.randomstr));
                     if (!string.IsNullOrEmpty(Response.errmsg)) keyValues.Add(new KeyValuePair<string, string>("errmsg", Response.errmsg));
-                    keyValues.Add(new KeyValuePair<string, string>("key", ConfigurationSettings.AppSettings["SPRS_KEY"]));
+                    keyValues.Add(new KeyValuePair<string, string>("key", sign_key));
                     var sb = new StringBuilder();
                     foreach (var item in keyValues.OrderBy(a => a.Key))
                     {
@@ -324,7 +324,7 @@ namespace SelriTo.MelleTec
                     if (!string.IsNullOrEmpty(Respose.fintime)) keyValues.Add(new KeyValuePair<string, string>("fintime", Respose.fintime));
                     if (!string.IsNullOrEmpty(Respose.errmsg)) keyValues.Add(new KeyValuePair<string, string>("errmsg", Respose.errmsg));
                     if (!string.IsNullOrEmpty(Respose.randomstr)) keyValues.Add(new KeyValuePair<string, string>("randomstr", Respose.randomstr));
-                    keyValues.Add(new KeyValuePair<string, string>("key", ConfigurationSettings.AppSettings["SPRS_KEY"]));
+                    keyValues.Add(new KeyValuePair<string, string>("key", sign_key));
                     var sb = new StringBuilder();
                     foreach (var item in keyValues.OrderBy(a => a.Key))
                     {
