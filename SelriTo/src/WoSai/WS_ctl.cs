@@ -27,8 +27,8 @@ namespace SelriTo.WoSai
         public static readonly string ServerUrl = string.IsNullOrEmpty(ConfigurationSettings.AppSettings["WS_Url"]) ? "https://api.shouqianba.com" : ConfigurationSettings.AppSettings["WS_Url"];
 
         /// <summary>
-        /// Defaults from configuration; the per-seller path overwrites them, and they stay changed
-        /// for later requests.
+        /// Defaults from configuration; each request takes its own copy, which the per-seller path
+        /// overwrites.
         /// </summary>
         public static string code = ConfigurationSettings.AppSettings["WS_code"];
         public static string terminal_sn = ConfigurationSettings.AppSettings["WS_terminal_sn"];
@@ -39,6 +39,7 @@ namespace SelriTo.WoSai
             ExtValue payinfo = common.common.get_payinfo(ds, Request.Header, new string[] { "WS_Vendor_sn", "WS_Vendor_key" });
             string Vendor_sn = payinfo["WS_Vendor_sn"]; payinfo.Remove("WS_Vendor_sn");//收钱吧的服务商序列号，已经加入公共配置库
             string Vendor_key = payinfo["WS_Vendor_key"]; payinfo.Remove("WS_Vendor_key");//收钱吧的服务商密钥
+            string terminal_sn = WS_ctl.terminal_sn, terminal_key = WS_ctl.terminal_key;
             WS_obj.micropayRsp_data resp = null;
             precreate_result PR = null;
             common.Flow.checkcrc(ds, Request.Header, ref ResHeader);
@@ -59,8 +60,8 @@ namespace SelriTo.WoSai
             {
                 finpay = "3";
             }
-            // When SellerID is set, the per-merchant terminal from EB_SELLER_WS replaces the
-            // shared static terminal_sn and terminal_key; when it is empty, the configured
+            // When SellerID is set, the per-merchant terminal from EB_SELLER_WS replaces this
+            // request's terminal_sn and terminal_key; when it is empty, the configured
             // terminal is used as loaded.
             if (!string.IsNullOrEmpty(Request.Header.SellerID))
             {
@@ -85,9 +86,6 @@ namespace SelriTo.WoSai
                     Rdata = webpost(SignStr1, ServerUrl + "/terminal/activate", Vendor_key, Vendor_sn);//接口执行方法
                     WS_obj.ReturnParameter model_user = common.common.JsonToObj<WS_obj.ReturnParameter>(Rdata);
                     if (model_user.result_code.ToString() != "200") throw new Exception(model_user.error_message);
-                    // These assignments write the static fields shared by every request on this
-                    // process, so concurrent requests for different merchants see each other's
-                    // terminal until they reassign it.
                     terminal_sn = model_user.biz_response.terminal_sn;
                     terminal_key = model_user.biz_response.terminal_key;
 
@@ -155,6 +153,7 @@ namespace SelriTo.WoSai
             ExtValue payinfo = common.common.get_payinfo(ds, Request.Header, new string[] { "WS_Vendor_sn", "WS_Vendor_key" });
             string Vendor_sn = payinfo["WS_Vendor_sn"]; payinfo.Remove("WS_Vendor_sn");//收钱吧的服务商序列号，已经加入公共配置库
             string Vendor_key = payinfo["WS_Vendor_key"]; payinfo.Remove("WS_Vendor_key");//收钱吧的服务商密钥
+            string terminal_sn = WS_ctl.terminal_sn, terminal_key = WS_ctl.terminal_key;
 
             string Rdata = "";
             DataTable dt = new DataTable();
@@ -278,6 +277,7 @@ namespace SelriTo.WoSai
             ExtValue payinfo = common.common.get_payinfo(ds, Request.Header, new string[] { "WS_Vendor_sn", "WS_Vendor_key" });
             string Vendor_sn = payinfo["WS_Vendor_sn"]; payinfo.Remove("WS_Vendor_sn");//收钱吧的服务商序列号，已经加入公共配置库
             string Vendor_key = payinfo["WS_Vendor_key"]; payinfo.Remove("WS_Vendor_key");//收钱吧的服务商密钥
+            string terminal_sn = WS_ctl.terminal_sn, terminal_key = WS_ctl.terminal_key;
             List<KeyValuePair<string, string>> l_kv = new List<KeyValuePair<string, string>>();
             DataTable dt = new DataTable();
             String Rdata = "";
@@ -398,6 +398,7 @@ namespace SelriTo.WoSai
             ExtValue payinfo = common.common.get_payinfo(ds, Request.Header, new string[] { "WS_Vendor_sn", "WS_Vendor_key" });
             string Vendor_sn = payinfo["WS_Vendor_sn"]; payinfo.Remove("WS_Vendor_sn");//收钱吧的服务商序列号，已经加入公共配置库
             string Vendor_key = payinfo["WS_Vendor_key"]; payinfo.Remove("WS_Vendor_key");//收钱吧的服务商密钥
+            string terminal_sn = WS_ctl.terminal_sn, terminal_key = WS_ctl.terminal_key;
             OrderResult OR = null;
             DataTable dt = new DataTable();
             List<KeyValuePair<string, string>> l_kv = new List<KeyValuePair<string, string>>();
@@ -535,9 +536,8 @@ namespace SelriTo.WoSai
         /// </summary>
         public static string webpost(string postdata, string url, string key, string sn)
         {
-            // Logs the static terminal_sn, not the sn argument, so activation calls log whichever
-            // terminal was last set.
-            SendLog("发送数据为：" + postdata + "\r\n terminal_sn为：" + terminal_sn);
+            // Logs the sn argument: the vendor serial for activation, the terminal serial otherwise.
+            SendLog("发送数据为：" + postdata + "\r\n terminal_sn为：" + sn);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             CookieContainer objCookie = request.CookieContainer;
             request.KeepAlive = true;
