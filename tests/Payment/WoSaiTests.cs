@@ -42,5 +42,28 @@ namespace Tests.Payment
             XElement found = Ok(Sale("Search", "<FromDate>" + Today + "</FromDate><ToDate>" + Today + "</ToDate><OutID>" + outid + "</OutID>"));
             Assert.Contains("SR 30 2", Soap.Find(found, "OrderResults").Elements().Select(r => Field(r, "TXType") + " " + Field(r, "Status") + " " + Field(r, "TotalFee")));
         }
+
+        // Sellers 10301 and 10302 each have a terminal of their own; QR orders of both at once are each signed and sent
+        // with their seller's terminal, and each request writes the one log file. A till with no SellerID has the
+        // configured terminal (none here), never the terminal of a seller served before it.
+        [Fact]
+        public void QrOrdersOfTwoSellersAtOnceAreAllTaken()
+        {
+            using (var ds = Db.Corelib("selrito"))
+            {
+                ds.RunQuery("delete from EB_SELLER_WS where EB_SELLER_ID = '10302'");
+                ds.RunQuery("insert into EB_SELLER_WS (EB_SELLER_ID, STORECODE, WS_CODE) values ('10302', '10301', '73450001')");
+            }
+            var codes = new string[30];
+            var tills = Enumerable.Range(0, codes.Length).Select(i => new Thread(() =>
+            {
+                string header = Header("WS_WX").Replace("<SellerID>10301<", "<SellerID>" + (10301 + i % 2) + "<");
+                codes[i] = Code(Call("PreCreate", header, "<TotalFee>2</TotalFee><Subject>test</Subject>"));
+            })).ToList();
+            tills.ForEach(t => t.Start());
+            tills.ForEach(t => t.Join());
+            Assert.All(codes, c => Assert.Equal("0", c));
+            Assert.NotEqual("0", Code(Call("PreCreate", Header("WS_WX").Replace("<SellerID>10301</SellerID>", ""), "<TotalFee>2</TotalFee><Subject>test</Subject>")));
+        }
     }
 }

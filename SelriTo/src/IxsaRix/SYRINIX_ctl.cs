@@ -472,9 +472,12 @@ namespace SelriTo.IxsaRix
                 Directory.CreateDirectory(filePath);
             txtpath = filePath + @"\Log_" + DateTime.Now.Date.ToString("yyyy_MM_dd") + ".txt";
 
-            sr = new StreamWriter(txtpath, true);
-            sr.Write(log);
-            sr.Close();
+            lock (common.common.LogLock)
+            {
+                sr = new StreamWriter(txtpath, true);
+                sr.Write(log);
+                sr.Close();
+            }
 
 
         }

@@ -574,9 +574,12 @@ namespace SelriTo.WoSai
             string path2 = path + "\\Log_" + DateTime.Now.Date.ToString("yyyy_MM_dd") + ".txt";
             if (!Directory.Exists(path)) Directory.CreateDirectory(path);
 
-            StreamWriter sw = new StreamWriter(path2, true);
-            sw.Write(log);
-            sw.Close();
+            lock (common.common.LogLock)
+            {
+                StreamWriter sw = new StreamWriter(path2, true);
+                sw.Write(log);
+                sw.Close();
+            }
         }
 
         /// <summary>

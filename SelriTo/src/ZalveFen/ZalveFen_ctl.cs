@@ -430,9 +430,12 @@ namespace SelriTo.ZalveFen
                 Directory.CreateDirectory(logPath);
             // true opens the file in append mode, so repeated calls on one day add to the same
             // file.
-            StreamWriter sw = new StreamWriter(path, true);
-            sw.Write(log);
-            sw.Close();
+            lock (common.common.LogLock)
+            {
+                StreamWriter sw = new StreamWriter(path, true);
+                sw.Write(log);
+                sw.Close();
+            }
         }
 
         /// <summary>

@@ -397,9 +397,12 @@ namespace SelriTo.baidu
                 log = "\r\n*" + log;
                 string file = LogPath + "\\Log_" + System.DateTime.Now.Date.ToString("yyyy_MM_dd") + ".txt";
                 if (!System.IO.Directory.Exists(LogPath)) System.IO.Directory.CreateDirectory(LogPath);
-                System.IO.StreamWriter sw = new System.IO.StreamWriter(file, true);
-                sw.Write(log);
-                sw.Close();
+                lock (common.common.LogLock)
+                {
+                    System.IO.StreamWriter sw = new System.IO.StreamWriter(file, true);
+                    sw.Write(log);
+                    sw.Close();
+                }
         }
 
         

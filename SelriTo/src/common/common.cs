@@ -35,6 +35,11 @@ namespace SelriTo.common
         public const int loop_interval = 5000;
 
         /// <summary>
+        /// 日志锁：各控制层的 SendLog 写同一个日志文件
+        /// </summary>
+        public static readonly object LogLock = new object();
+
+        /// <summary>
         /// 获取商户支付信息：帐号模式 0 取 appSettings，1 取该支付方式的商户表
         /// </summary>
         public static ExtValue get_payinfo(DataAccess ds, RequestHeader Header, params string[] fields)
