@@ -57,7 +57,7 @@ namespace SelriTo.ZhongXin
             l_kv.Add(new KeyValuePair<string, string>("service", "unified.trade.micropay"));
             l_kv.Add(new KeyValuePair<string, string>("mch_id", zx_mch_id));
             l_kv.Add(new KeyValuePair<string, string>("out_trade_no", seq));
-            l_kv.Add(new KeyValuePair<string, string>("device_info", zx_device_info));
+            l_kv.Add(new KeyValuePair<string, string>("device_info", Request.Header.TillID));
             l_kv.Add(new KeyValuePair<string, string>("body", Request.RequestParam.Subject));
             l_kv.Add(new KeyValuePair<string, string>("total_fee", Request.RequestParam.TotalFee));
             l_kv.Add(new KeyValuePair<string, string>("mch_create_ip", GetLocalIP()));
